@@ -32,7 +32,7 @@ namespace TortaFen.CADCmd
                 // The size is set before the palette is shown and again after, in the order the
                 // shown code uses.
                 ps.Size = new System.Drawing.Size(250, 1000);
-                ps.AddVisual("软件菜单", new AppSystemMenu());
+                ps.AddVisual("软件菜单", new UcSystemMenu());
                 ps.Visible = true;
                 ps.Size = new System.Drawing.Size(250, 1000);
                 ps.Dock = DockSides.Left;
@@ -58,7 +58,7 @@ namespace TortaFen.CADCmd
                 if (CADAppliction.PaletteSetPipeInfo == null)
                 {
                     CADAppliction.PaletteSetPipeInfo = new PaletteSet("wellevik●管线数据编辑");
-                    CADAppliction.PaletteSetPipeInfo.AddVisual("属性工具面板", CADAppliction.ucPipeInfo);
+                    CADAppliction.PaletteSetPipeInfo.AddVisual("属性工具面板", CADAppliction.ucPipeInfo.ucPanelTabControl);
                 }
                 CADAppliction.PaletteSetPipeInfo.Visible = true;
                 CADAppliction.PaletteSetPipeInfo.Size = new System.Drawing.Size(250, 1000);

@@ -207,7 +207,7 @@ namespace TortaFen.CADEdit
                     }
                     // The leader runs from the origin to the nearest side point of the text at its
                     // new spot, and is drawn before the text is moved.
-                    CADEntity.CADEntity.LzxCreateLine(xdPoint, tempPp, CADLayer.CreateLayer("ExpNumMoveLine", 7));
+                    CADEntity.CADEntity.ValnoniaCreateLine(xdPoint, tempPp, CADLayer.CreateLayer("ExpNumMoveLine", 7));
 
                     textTmp.Position = MovePoint;
                 }
@@ -368,7 +368,7 @@ namespace TortaFen.CADEdit
                                         trans.AddNewlyCreatedDBObject(xrecord, true);
                                         trans.AddNewlyCreatedDBObject(dBText, true);
                                         //画连线
-                                        CADEntity.CADEntity.LzxCreateLine(new Point3d(pt.X, pt.Y, pipPoint.Z.Value), insertPoint, CADLayer.CreateLayer("ExpNumMoveLine", 2));
+                                        CADEntity.CADEntity.ValnoniaCreateLine(new Point3d(pt.X, pt.Y, pipPoint.Z.Value), insertPoint, CADLayer.CreateLayer("ExpNumMoveLine", 2));
                                         // Breaking here leaves the angle loop; isL then stops the
                                         // outer radius loop after this transaction is committed.
                                         isL = true;

@@ -29,7 +29,7 @@ namespace TortaFen.CADPipe
             Editor ed = CADApp.Core.Application.DocumentManager.MdiActiveDocument.Editor;
             // The document lock is needed because entities are opened for write and erased from a
             // non-command context such as a form; without it the writes would be refused.
-            using (DocumentLock lock_dwg = CADApp.Core.Application.DocumentManager.MdiActiveDocument.LockDocument())
+            using (CADApp.DocumentLock lock_dwg = CADApp.Core.Application.DocumentManager.MdiActiveDocument.LockDocument())
             {
                 TypedValue[] filterList = new TypedValue[1] 
                 { new TypedValue((int)DxfCode.Start, "Insert,Line") };
@@ -103,7 +103,7 @@ namespace TortaFen.CADPipe
         {
             Database acCurDb = HostApplicationServices.WorkingDatabase;
             Editor ed = CADApp.Core.Application.DocumentManager.MdiActiveDocument.Editor;
-            using (DocumentLock lock_dwg = CADApp.Core.Application.DocumentManager.MdiActiveDocument.LockDocument())
+            using (CADApp.DocumentLock lock_dwg = CADApp.Core.Application.DocumentManager.MdiActiveDocument.LockDocument())
             {
                 using (Transaction trans = acCurDb.TransactionManager.StartTransaction())
                 {

@@ -228,5 +228,12 @@ namespace Autodesk.AutoCAD.Internal
         public static void ZoomObjects(bool selected)
         {
         }
+
+        /// <summary>
+        /// 焦点交给图形窗口（替身没有窗口，无事可做）
+        /// </summary>
+        public static void SetFocusToDwgView()
+        {
+        }
     }
 }
