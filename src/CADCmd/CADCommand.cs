@@ -383,7 +383,6 @@ namespace TortaFen.CADCmd
             }
         }
 
-        [CommandMethod("cdd")]
         public void CmdOpenMinWindwos()
         {
         }
