@@ -127,6 +127,31 @@ namespace TortaFen.CADCmd
         [CommandMethod("DRF")]
         [CommandMethod("RecentlyOpenData")]
         public void CmdRecentlyOpenData()
-        { }
+        {
+            //返回最近使用的数据库路径
+            string strDataPath = Com.ComApplication.GetCurrentDatabase();
+            try
+            {
+                if (!string.IsNullOrEmpty(strDataPath))
+                {
+                    //获取状态栏
+                    PaneCollection dataColl = Autodesk.AutoCAD.ApplicationServices.Application.StatusBar.Panes;
+                    Pane dataPane = dataColl[CADCommand.PaneCollectionIndex];
+
+                    DaoConnection dao = new DaoConnection();
+                    dao.CloseDataConn();
+                    dao.OpenDataConn();
+
+                    //显示当前数据库到状态栏
+                    dataPane.Text = @"管线数据库：" + strDataPath;
+                    //设置CAD的焦点
+                    CADAppliction.SetCADFocus();
+                }
+            }
+            catch (System.Exception ex)
+            {
+                WPFApplication.ShowMessageBox("数据库连接错误：" + ex.Message);
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Windows.Forms;
 
 namespace WPF
@@ -13,7 +14,7 @@ namespace WPF
         private const string DataFileFilter = "管线数据库(*.mdb)|*.mdb";
 
         /// <summary>
-        /// 选择新建数据文件的位置
+        /// 选择新建数据文件的位置（确认替换的同名文件被删除，由新建的数据文件代替）
         /// </summary>
         /// <returns>数据文件路径，取消时返回空字符串</returns>
         public static string NewCreateDataFile()
@@ -22,7 +23,12 @@ namespace WPF
             {
                 dialog.Title = "新建管线数据文件";
                 dialog.Filter = DataFileFilter;
-                return dialog.ShowDialog() == DialogResult.OK ? dialog.FileName : "";
+                if (dialog.ShowDialog() != DialogResult.OK)
+                {
+                    return "";
+                }
+                File.Delete(dialog.FileName);
+                return dialog.FileName;
             }
         }
 

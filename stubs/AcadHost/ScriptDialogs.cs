@@ -67,9 +67,15 @@ namespace AcadHost
                 form.DialogResult = DialogResult.OK;
                 return;
             }
-            // 文件对话框：在文件名框中键入路径，再按确定键
+            // 文件对话框：在文件名框中键入路径，再按确定键；确定键可能再弹出消息框（如覆盖确认），
+            // 触发中的定时器不会再触发，由另一个定时器回答它
             AllControls(form).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = answer;
-            ((Button)form.AcceptButton).PerformClick();
+            using (Timer inner = new Timer { Interval = 50 })
+            {
+                inner.Tick += (sender, e) => AnswerOpenDialog();
+                inner.Start();
+                ((Button)form.AcceptButton).PerformClick();
+            }
         }
 
         /// <summary>
