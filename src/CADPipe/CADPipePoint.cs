@@ -246,10 +246,8 @@ namespace TortaFen.CADPipe
                     {
                         pointLayerObjId = CADLayer.CreateLayer(point.PointLayerName, point.LayerColor);
                         textLayerObjId = CADLayer.CreateLayer(point.TextLayerName, point.LayerColor);
-                        // This branch is also taken when pipeTypeColour is null, and
-                        // PipeMinTypeCode is read from it here.
-                        dmgcLayerObjId = CADLayer.CreateLayer(pipeTypeColour.PipeMinTypeCode + "DmGc", point.LayerColor);
-                        noteLayerObjId = CADLayer.CreateLayer(pipeTypeColour.PipeMinTypeCode + "Note", point.LayerColor);
+                        dmgcLayerObjId = CADLayer.CreateLayer(SystemConfigure.GetPipeTypeCode(point.ExpNum) + "DmGc", point.LayerColor);
+                        noteLayerObjId = CADLayer.CreateLayer(SystemConfigure.GetPipeTypeCode(point.ExpNum) + "Note", point.LayerColor);
                     }
 
                     // Deleted and old-pipe points go to the _DEL and _Old layers only when the
@@ -356,8 +354,8 @@ namespace TortaFen.CADPipe
                                 {
                                     pointLayerObjId = CADLayer.CreateLayer(point.PointLayerName, point.LayerRGBColor, true, point.LayerColor);
                                     textLayerObjId = CADLayer.CreateLayer(point.TextLayerName, point.LayerRGBColor, true, point.LayerColor);
-                                    noteLayerObjId = CADLayer.CreateLayer(pipeTypeColour.PipeMinTypeCode + "Note", point.LayerRGBColor, true, point.LayerColor);
-                                    dmgcLayerObjId = CADLayer.CreateLayer(pipeTypeColour.PipeMinTypeCode + "DmGc", point.LayerRGBColor, true, point.LayerColor);
+                                    noteLayerObjId = CADLayer.CreateLayer(SystemConfigure.GetPipeTypeCode(point.ExpNum) + "Note", point.LayerRGBColor, true, point.LayerColor);
+                                    dmgcLayerObjId = CADLayer.CreateLayer(SystemConfigure.GetPipeTypeCode(point.ExpNum) + "DmGc", point.LayerRGBColor, true, point.LayerColor);
                                 }
                             }
                             iNumber = iNumber + 1;

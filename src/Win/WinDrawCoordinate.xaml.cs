@@ -80,9 +80,7 @@ namespace TortaFen.Win
             try
             {
                 double dSquare = 1;
-                // If the height text does not parse, TryParse sets dSquare to 0, not 1, and that 0
-                // is passed on.
-                if (double.TryParse(txtHeight.Text.Trim(), out dSquare)) ;
+                if (!double.TryParse(txtHeight.Text.Trim(), out dSquare)) dSquare = 1;
                 CADPipe.CADCoordinate DrawCoordinate = new CADCoordinate();
 
                 //获取输入数据

@@ -257,7 +257,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private List<Point2d> _vertices = new List<Point2d>();
         private bool _closed;
-        private double _constantWidth;
+        // 各顶点的起点宽度（X）与终点宽度（Y），与 _vertices 一一对应（缺少的按 0 计）
+        private List<Point2d> _widths = new List<Point2d>();
 
         public int NumberOfVertices
         {
@@ -270,18 +271,36 @@ namespace Autodesk.AutoCAD.DatabaseServices
             set { _closed = value; }
         }
 
+        /// <summary>
+        /// 全线宽度：设置时各顶点的起点、终点宽度都取此值；取值时各宽度须相同，否则抛出 eNotApplicable
+        /// </summary>
         public double ConstantWidth
         {
-            get { return _constantWidth; }
-            set { _constantWidth = value; }
+            get
+            {
+                List<double> w = Widths().SelectMany(p => new[] { p.X, p.Y }).Distinct().ToList();
+                if (w.Count > 1)
+                {
+                    throw new Runtime.Exception("eNotApplicable");
+                }
+                return w.FirstOrDefault();
+            }
+            set { _widths = _vertices.Select(v => new Point2d(value, value)).ToList(); }
         }
 
         /// <summary>
-        /// 在 index 处插入顶点
+        /// 在 index 处插入顶点（带该顶点的起点、终点宽度）
         /// </summary>
         public void AddVertexAt(int index, Point2d pt, double bulge, double startWidth, double endWidth)
         {
+            _widths = Widths();
             _vertices.Insert(index, pt);
+            _widths.Insert(index, new Point2d(startWidth, endWidth));
+        }
+
+        private List<Point2d> Widths()
+        {
+            return _vertices.Select((v, i) => i < _widths.Count ? _widths[i] : new Point2d(0, 0)).ToList();
         }
 
         public Point2d GetPoint2dAt(int index)
@@ -367,6 +386,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             base.CopyLists();
             _vertices = new List<Point2d>(_vertices);
+            _widths = new List<Point2d>(_widths);
         }
     }
 
