@@ -85,10 +85,9 @@ namespace TortaFen.CADPipe
                                     double ymax = shortestLine.EndPoint.Y;
                                     if (xmin > xmax) { double xmintemp = xmin; xmin = xmax; xmax = xmintemp; }
                                     if (ymin > ymax) { double ymintemp = ymin; ymin = ymax; ymax = ymintemp; }
-                                    // The test is strict on both axes. A perfectly horizontal or
-                                    // vertical pipe has xmin equal to xmax or ymin equal to ymax,
-                                    // so it is never accepted here.
-                                    if (xmin < intersection.X && intersection.X < xmax && ymin < intersection.Y && intersection.Y < ymax)
+                                    // The crossing must lie within the pipe's extent on both axes,
+                                    // give or take 0.001, so horizontal and vertical pipes count too.
+                                    if (xmin - 0.001 < intersection.X && intersection.X < xmax + 0.001 && ymin - 0.001 < intersection.Y && intersection.Y < ymax + 0.001)
                                     {
                                         double distance = CADFunction.GetDistance(pt, intersection);
                                         // Keys must be unique in the dictionary, so a tied
@@ -148,8 +147,8 @@ namespace TortaFen.CADPipe
                                         Point3d intersection = CADFunction.GetIntersectionOfTwoLine(shortestLine.StartPoint, shortestLine.EndPoint, l1.StartPoint, l1.EndPoint, 0);
 
                                         Com.Entity.Pipe.EntPipePline pipeEntity = cadPipedPline.GetPipePlineEntity(shortestLine);
-                                        pipeEntity.MidX = intersection.X;
-                                        pipeEntity.MidY = intersection.Y;
+                                        pipeEntity.MidX = intersection.Y;
+                                        pipeEntity.MidY = intersection.X;
                                         pipeEntity.MidSurf_H = intersection.Z;
                                         string[] texts = pipeEntity.GetCheQiText();
                                         for (int i = 0; i < texts.Length; i++)
@@ -735,10 +734,43 @@ namespace TortaFen.CADPipe
         }
 
 
+        /// <summary>
+        /// 读取点号扯旗线（TDH、TDD在BD图层画的、带“点号扯旗”扩展数据的标线），把各点号文字的位置作为物探点号坐标写入数据库
+        /// </summary>
+        /// <returns>写入坐标的管点个数</returns>
         public int ReadExpNumPlineToData()
         {
             int count = 0;
-
+            Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
+            Database db = HostApplicationServices.WorkingDatabase;
+            using (DocumentLock doc = Application.DocumentManager.MdiActiveDocument.LockDocument())
+            {
+                PromptSelectionResult psr = ed.GetSelection(new SelectionFilter(new TypedValue[] { new TypedValue((int)DxfCode.LayerName, "BD"), new TypedValue((int)DxfCode.Start, "*Polyline"),
+                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, "点号扯旗") }));
+                if (psr.Status == PromptStatus.OK)
+                {
+                    List<Com.Entity.Pipe.EntPipePoint> points = new List<Com.Entity.Pipe.EntPipePoint>();
+                    using (Transaction trans = db.TransactionManager.StartTransaction())
+                    {
+                        foreach (ObjectId objId in psr.Value.GetObjectIds())
+                        {
+                            Polyline polyLine = trans.GetObject(objId, OpenMode.ForRead) as Polyline;
+                            TypedValue[] values = polyLine.XData.AsArray();
+                            int index = Array.FindIndex(values, b => b.TypeCode == (int)DxfCode.ExtendedDataRegAppName && b.Value.ToString() == "点号扯旗");
+                            // 标线的第二、三个顶点是点号文字下的横线，文字左下角在横线左端之上0.1处
+                            Point2d ptCorner = polyLine.GetPoint2dAt(1);
+                            Point2d ptEnd = polyLine.GetPoint2dAt(2);
+                            Com.Entity.Pipe.EntPipePoint point = new Com.Entity.Pipe.EntPipePoint();
+                            point.ExpNum = values[index + 1].Value.ToString();
+                            point.ExpX = ptCorner.Y + 0.1;
+                            point.ExpY = Math.Min(ptCorner.X, ptEnd.X);
+                            points.Add(point);
+                        }
+                        trans.Commit();
+                    }
+                    count = new DaoFactory.DaoPipe.DaoPipePoint().UpdateExpNumCoordinate(points);
+                }
+            }
             return count;
         }
     }

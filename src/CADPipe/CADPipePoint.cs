@@ -1580,9 +1580,8 @@ namespace TortaFen.CADPipe
         public EntPipePoint GetPointEntity(BlockReference blockObject, bool isSelect = false)
         {
             Dictionary<EPointXrecordInfo, string> pointXRecord = LzxGetXrecord(blockObject);
-            EntPipePoint point = new EntPipePoint();
-            // Position is swapped back into stored X and Y, mirroring CreatePoint. The Xrecord
-            // read above is not used in the result.
+            EntPipePoint point = blockObject.ExtensionDictionary == ObjectId.Null ? new EntPipePoint() : GetPipePointEntity(blockObject, isSelect);
+            // Position is swapped back into stored X and Y, mirroring CreatePoint.
             point.X = blockObject.Position.Y;
             point.Y = blockObject.Position.X;
             point.Z = blockObject.Position.Z;

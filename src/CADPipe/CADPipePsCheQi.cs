@@ -909,7 +909,7 @@ namespace TortaFen.CADPipe
 
                 TypedValue[] tvs = new TypedValue[]{
                     new TypedValue((int)DxfCode.Start, "Insert,Line"),
-                    new TypedValue((int)DxfCode.LayerName,PsLineLayerFilter ),
+                    new TypedValue((int)DxfCode.LayerName,PsLineLayerFilter + ",*P*"),
                     };
                 SelectionFilter sf = new SelectionFilter(tvs);
                 PromptSelectionResult psr = aed.GetSelection(sf);
@@ -1777,9 +1777,9 @@ namespace TortaFen.CADPipe
                 }
             }
 
-            // The second pass reads the same query but builds the reversed "End-Ben" key from the
-            // end-side fields, for flags drawn at the pipe's end well.
-            List<EntPipePline> listLine2 = daoPipeLine.GetDataFromBenPsCheQi();
+            // The second pass reads the pipes with a stored end flag and builds the reversed
+            // "End-Ben" key from the end-side fields, for flags drawn at the pipe's end well.
+            List<EntPipePline> listLine2 = daoPipeLine.GetDataFromEndPsCheQi();
             foreach (EntPipePline data in listLine2)
             {
                 string strBenExnum = data.BenExpNum;
@@ -2447,6 +2447,7 @@ namespace TortaFen.CADPipe
                                                 // the X field; GetGxJDFromMdb swaps them back.
                                                 entPipePoint.PsCheQiX = pt1.Y;
                                                 entPipePoint.PsCheQiY = pt1.X;
+                                                entPipePoint.PsCheQiDirection = dir;
                                                 dicPoint.Add(entPipePoint);
                                             }
                                             else

@@ -660,6 +660,17 @@ namespace Autodesk.AutoCAD.DatabaseServices
         }
 
         /// <summary>
+        /// 关闭时（最外层事务提交）如AutoCAD重算非左基线对齐文字的插入点：由对齐点得出的文字框左下角
+        /// </summary>
+        internal void AdjustOnClose()
+        {
+            if (_horizontalMode != TextHorizontalMode.TextLeft || _verticalMode != TextVerticalMode.TextBase)
+            {
+                _position = Outline().First()[0];
+            }
+        }
+
+        /// <summary>
         /// 文字框：宽取自 Utils.GetTextExtents 的宽度模型乘宽度因子，高为字高，按对齐方式和旋转角放置
         /// </summary>
         internal override IEnumerable<Point3d[]> Outline()

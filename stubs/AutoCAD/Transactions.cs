@@ -1,6 +1,7 @@
 // Stand-in for AutoCAD's .NET API: transactions (Autodesk.AutoCAD.DatabaseServices).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Autodesk.AutoCAD.DatabaseServices
 {
@@ -71,6 +72,13 @@ namespace Autodesk.AutoCAD.DatabaseServices
                         }
                     }
                     parent.CreatedObjects.AddRange(t.CreatedObjects);
+                }
+                else
+                {
+                    foreach (DBText text in t.CreatedObjects.Concat(t.Snapshots.Keys).OfType<DBText>())
+                    {
+                        text.AdjustOnClose();
+                    }
                 }
                 return;
             }

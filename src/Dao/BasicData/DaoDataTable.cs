@@ -83,18 +83,18 @@ namespace DaoFactory.BasicData
 
         #region 字段标签
         /// <summary>
-        /// 调用方用的管点字段标签 → 管点表字段
+        /// 调用方用的管点字段标签 → 管点表字段（字段名本身也是标签，如批量编辑的“Road”）
         /// </summary>
-        internal static readonly Dictionary<string, string> PipePointLabels = new Dictionary<string, string>
+        internal static readonly Dictionary<string, string> PipePointLabels = new Dictionary<string, string>(PipePointColumns.ToDictionary(b => b))
         {
             { "管点状态", "State" },
             { "地面高程", "Z" }
         };
 
         /// <summary>
-        /// 调用方用的管线字段标签 → 管线段表字段
+        /// 调用方用的管线字段标签 → 管线段表字段（字段名本身也是标签）
         /// </summary>
-        internal static readonly Dictionary<string, string> PipePlineLabels = new Dictionary<string, string>
+        internal static readonly Dictionary<string, string> PipePlineLabels = new Dictionary<string, string>(PipePlineColumns.ToDictionary(b => b))
         {
             { "管线状态", "State" }
         };

@@ -68,6 +68,14 @@ namespace DaoFactory.DaoPipe
         }
 
         /// <summary>
+        /// 存有终点排水扯旗位置的管线段
+        /// </summary>
+        public List<EntPipePline> GetDataFromEndPsCheQi()
+        {
+            return DaoDataTable.Read<EntPipePline>(DaoDataTable.SelectPipePline + " WHERE l.PsCheQiEndX IS NOT NULL AND l.PsCheQiEndY IS NOT NULL ORDER BY l.Id");
+        }
+
+        /// <summary>
         /// 以该点号为起点或终点的管线段
         /// </summary>
         public List<EntPipePline> GetPipePlineDataFromExpNum(string expNum)
@@ -103,7 +111,7 @@ namespace DaoFactory.DaoPipe
         }
 
         /// <summary>
-        /// 修改管线段的一个字段（字段标签如“管线状态”），返回修改的行数
+        /// 修改管线段的一个字段（字段标签如“管线状态”，或字段名），返回修改的行数
         /// </summary>
         public int ModifyPipePlineValue(string field, object value, string benExpNum, string endExpNum, long id)
         {

@@ -121,7 +121,7 @@ namespace DaoFactory.DaoPipe
         }
 
         /// <summary>
-        /// 修改管点的一个字段（字段标签如“管点状态”“地面高程”），返回修改的行数
+        /// 修改管点的一个字段（字段标签如“管点状态”“地面高程”，或字段名），返回修改的行数
         /// </summary>
         public int ModifyPipePointValue(string field, object value, string expNum, long id)
         {

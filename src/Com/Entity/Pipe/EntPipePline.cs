@@ -246,20 +246,39 @@ namespace Com.Entity.Pipe
         /// </summary>
         public double NoteH { get; set; }
 
-        /// <summary>
-        /// 扯旗与管线交点X（纵坐标）
-        /// </summary>
-        public double MidX { get; set; }
+        private double? dblMidX;
+        private double? dblMidY;
+        private double? dblMidSurf_H;
 
         /// <summary>
-        /// 扯旗与管线交点Y（横坐标）
+        /// 管线中点X（纵坐标）；扯旗时设为扯旗与管线交点的X
         /// </summary>
-        public double MidY { get; set; }
+        [JsonIgnore]
+        public double MidX
+        {
+            get { return dblMidX ?? (BenX + EndX) / 2 ?? 0; }
+            set { dblMidX = value; }
+        }
 
         /// <summary>
-        /// 扯旗与管线交点高程
+        /// 管线中点Y（横坐标）；扯旗时设为扯旗与管线交点的Y
         /// </summary>
-        public double MidSurf_H { get; set; }
+        [JsonIgnore]
+        public double MidY
+        {
+            get { return dblMidY ?? (BenY + EndY) / 2 ?? 0; }
+            set { dblMidY = value; }
+        }
+
+        /// <summary>
+        /// 管线中点的地面高程；扯旗时设为交点的高程
+        /// </summary>
+        [JsonIgnore]
+        public double MidSurf_H
+        {
+            get { return dblMidSurf_H ?? (BenSurf_H + EndSurf_H) / 2 ?? 0; }
+            set { dblMidSurf_H = value; }
+        }
         #endregion
 
         #region 界面与图形的临时值（不存入JSON）
