@@ -84,7 +84,7 @@ namespace TortaFen.CADCmd
                 Com.Entity.Pipe.EntPipePoint entPipePoint = cadPipePoint.GetPointBlock(false);
                 if (entPipePoint != null)
                 {
-                    CADAppliction.ucPipeInfo.ucPointProperty.EntityToContrl(entPipePoint, false, false);
+                    CADAppliction.ucPipeInfo.ucPointProperty.EntityToContrl(entPipePoint, true, false);
                 }
             }
             catch (System.Exception ex)

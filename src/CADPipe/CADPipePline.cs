@@ -1456,7 +1456,9 @@ namespace TortaFen.CADPipe
                             Line PipePlineObject = trans.GetObject(id, OpenMode.ForWrite) as Line;
                             if (PipePlineObject.ExtensionDictionary != ObjectId.Null)
                             {
-                                pipeLines.Add(GetPipePlineEntity(PipePlineObject));
+                                Com.Entity.Pipe.EntPipePline pipeline = GetPipePlineEntity(PipePlineObject);
+                                pipeline.ObjectId = PipePlineObject.ObjectId;
+                                pipeLines.Add(pipeline);
                             }
                         }
                     }

@@ -66,7 +66,8 @@ namespace TortaFen.CADPipe
                                     iNum = iNum + (DaoPipePoints.ModifyPipePointValue("管点状态", strState, entPoint.ExpNum, entPoint.Id));
                                     // The point is redrawn with the new state before the old block
                                     // is erased, so each updated point ends up as a single new
-                                    // entity drawn from the entity data read above.
+                                    // entity drawn from the entity data read above with its new state.
+                                    entPoint.State = strState;
                                     CADPipePoints.DrawPoint(entPoint, CADParam);
 
                                     acbr.Erase();
@@ -81,6 +82,7 @@ namespace TortaFen.CADPipe
                                     // plus its id, while a point uses one exploration number plus
                                     // its id.
                                     iNum = iNum + (DaoPipePlines.ModifyPipePlineValue("管线状态", strState, entPline.BenExpNum, entPline.EndExpNum, entPline.Id));
+                                    entPline.State = strState;
                                     CADPipePlines.DrawPline(entPline, CADParam);
                                     line.Erase();
                                 }
@@ -93,6 +95,53 @@ namespace TortaFen.CADPipe
                 }
             }
 
+            return iNum;
+        }
+
+        /// <summary>
+        /// 批量编辑：修改管点的一个字段（字段标签或字段名），按数据文件中的新数据重画该管点（point.ObjectId随之更新），返回修改的条数
+        /// </summary>
+        public int UpdatePointValue(Com.Entity.Pipe.EntPipePoint point, string strField, object value)
+        {
+            DaoFactory.DaoPipe.DaoPipePoint DaoPipePoints = new DaoFactory.DaoPipe.DaoPipePoint();
+            int iNum = DaoPipePoints.ModifyPipePointValue(strField, value, point.ExpNum, point.Id);
+            if (iNum > 0)
+            {
+                CADPipePoint CADPipePoints = new CADPipePoint();
+                CADPipePoints.DeletePoint(point.ObjectId);
+                point.ObjectId = CADPipePoints.DrawPoint(DaoPipePoints.GetData(point.ExpNum).Find(b => b.Id == point.Id), CADAppliction.Param);
+            }
+            return iNum;
+        }
+
+        /// <summary>
+        /// 批量编辑：修改管段的一个字段（字段标签或字段名），按数据文件中的新数据重画该管段（pline.ObjectId随之更新），返回修改的条数
+        /// </summary>
+        public int UpdatePlineValue(Com.Entity.Pipe.EntPipePline pline, string strField, object value)
+        {
+            DaoFactory.DaoPipe.DaoPipePline DaoPipePlines = new DaoFactory.DaoPipe.DaoPipePline();
+            int iNum = DaoPipePlines.ModifyPipePlineValue(strField, value, pline.BenExpNum, pline.EndExpNum, pline.Id);
+            if (iNum > 0)
+            {
+                CADPipePline CADPipePlines = new CADPipePline();
+                CADPipePlines.DeletePline(pline.ObjectId);
+                pline.ObjectId = CADPipePlines.DrawPline(DaoPipePlines.GetPipePlineDataFromExpNum(pline.BenExpNum).Find(b => b.Id == pline.Id), CADAppliction.Param);
+            }
+            return iNum;
+        }
+
+        /// <summary>
+        /// 批量替换点号：把管点（按Id）的点号改为point.ExpNum，并重画该管点，返回修改的条数
+        /// </summary>
+        public int UpdatePointExpNum(Com.Entity.Pipe.EntPipePoint point)
+        {
+            int iNum = new DaoFactory.DaoPipe.DaoPipePoint().ModifyExpNum(point.ExpNum, point.Id);
+            if (iNum > 0)
+            {
+                CADPipePoint CADPipePoints = new CADPipePoint();
+                CADPipePoints.DeletePoint(point.ObjectId);
+                CADPipePoints.DrawPoint(point, CADAppliction.Param);
+            }
             return iNum;
         }
 

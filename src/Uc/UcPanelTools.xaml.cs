@@ -105,9 +105,7 @@ namespace TortaFen.Uc
                         return;
                     }
                     strColumnName = "Road";
-                    // Text values are wrapped in single quotes, as in the general branch below. A
-                    // quote inside the road name is not escaped.
-                    strValue = "'" + txtRoadName.Text.Trim() + "'";
+                    strValue = txtRoadName.Text.Trim();
                 }
                 else if (rabUpdateSurf_H.IsChecked.Value)
                 {
@@ -140,8 +138,11 @@ namespace TortaFen.Uc
                             return;
                         }
 
-                        // j is never incremented, so no count message is shown.
                         int j = 0;
+                        foreach (EntPipePoint entPipePoint in entPipePoints)
+                        {
+                            j += new CADPipePointAndPline().UpdatePointValue(entPipePoint, "地面高程", entPipePoint.Z += dReplace);
+                        }
 
                         if (j > 0)
                         {
@@ -168,20 +169,31 @@ namespace TortaFen.Uc
                     }
 
                     double dValue = 0;
-                    // Numeric input is written unquoted in its normalized ToString form, for
-                    // example "1.50" becomes "1.5". Anything else is quoted as text.
+                    // Numeric input is written in its normalized ToString form, for example
+                    // "1.50" becomes "1.5". Anything else is written as typed.
                     if (double.TryParse(strValue, out dValue))
                     {
                         strValue = dValue.ToString();
-                    }
-                    else
-                    {
-                        strValue = "'" + strValue + "'";
                     }
                 }
 
                 //通用批量编辑方法
                 int i = 0;
+                CADPipePointAndPline cadPipePointAndPline = new CADPipePointAndPline();
+                if (robBatchPoint.IsChecked.Value)
+                {
+                    foreach (EntPipePoint entPipePoint in entPipePoints)
+                    {
+                        i += cadPipePointAndPline.UpdatePointValue(entPipePoint, strColumnName, strValue);
+                    }
+                }
+                else if (!rabUpdateSurf_H.IsChecked.Value)
+                {
+                    foreach (EntPipePline entPipePline in entPipePlines)
+                    {
+                        i += cadPipePointAndPline.UpdatePlineValue(entPipePline, strColumnName, strValue);
+                    }
+                }
                 WPFApplication.ShowMessageBox("成功编辑：" + i + "条记录！");
             }
             catch (Exception E)
@@ -306,15 +318,20 @@ namespace TortaFen.Uc
                 int intSameNumCount = 0;//相同管点流水号数量
 
                 // Passing true asks CADPipePoint for the points the user picks now, not the
-                // panel's stored entPipePoints selection. The new number is written only to the
-                // returned entities; intChangeNum and intSameNumCount stay 0, so the message
-                // always reports zero.
+                // panel's stored entPipePoints selection. A new number that another point already
+                // uses is not written and is counted in intSameNumCount.
                 foreach (EntPipePoint entPipePoint in cadPipePoint.GetPipePoints(true))
                 {
                     string strOldExpNum = entPipePoint.ExpNum;
                     string strNewExpNum = GetReplaceText(intTextPosition, intTextLength, strTextString, strOldExpNum);
 
                     entPipePoint.ExpNum = strNewExpNum;
+                    if (daoPipePoint.IsHasPoint(strNewExpNum, entPipePoint.Id))
+                    {
+                        intSameNumCount++;
+                        continue;
+                    }
+                    intChangeNum += new CADPipePointAndPline().UpdatePointExpNum(entPipePoint);
                 }
 
                 // Called once after the loop so the helper objects created during point picking

@@ -201,9 +201,8 @@ namespace TortaFen.Uc
                 {
                     if (WPF.WPFApplication.ShowMessageBox_OKCancel("管线点号【" + entPipePoint.ExpNum + "】已存在！是否要进行编辑?"))
                     {
-                        // The overwrite passes the strExpNum field, the last loaded or saved
-                        // number, as the old number, and passes the id found for the typed number.
-                        int i = daoPipePoint.ModifyData(entPipePoint, strExpNum, logPointId);
+                        // The overwrite finds the row by the typed number and the id found for it.
+                        int i = daoPipePoint.ModifyData(entPipePoint, entPipePoint.ExpNum, logPointId);
                         if (i > 0)
                         {
                             YN = true;
@@ -298,9 +297,7 @@ namespace TortaFen.Uc
         {
             if (WPF.WPFApplication.ShowMessageBox_OKCancel("是否要进行管线点删除操作？\n数据删除后，将不能返回！"))
             {
-                // ObjectId is a struct, so this comparison with null is never true; a point that
-                // was never picked reaches the delete with ObjectId.Null.
-                if (CADAppliction.PointObjectId == null)
+                if (CADAppliction.PointObjectId.IsNull)
                 {
                     WPF.WPFApplication.ShowMessageBox("请先选取管线点后，现进行些操作!");
                     return;

@@ -493,7 +493,7 @@ namespace TortaFen.Win
 
                         if (entPipePoint != null)
                         {
-                            ucPointProperty.EntityToContrl(entPipePoint, false, false);
+                            ucPointProperty.EntityToContrl(entPipePoint, true, false);
                             LoadPointPanel();
                         }
                     }
