@@ -1356,7 +1356,7 @@ namespace TortaFen.CADPipe
                 tvStart.SetValue(new TypedValue(0, "Line"), 0);
                 tvStart.SetValue(new TypedValue(1001, strBenExpNum), 1);
                 tvStart.SetValue(new TypedValue(1001, strEndExpNum), 2);
-                tvStart.SetValue(new TypedValue(1001, logPipePlineId), 3);
+                tvStart.SetValue(new TypedValue(1001, logPipePlineId.ToString()), 3);
                 SelectionFilter sf = new SelectionFilter(tvStart);
                 PromptSelectionResult psr = ed.SelectAll(sf);
                 if (psr.Status == PromptStatus.OK)

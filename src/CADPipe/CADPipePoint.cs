@@ -147,7 +147,7 @@ namespace TortaFen.CADPipe
             using (AC.DocumentManager.MdiActiveDocument.LockDocument())
             {
                 // 建立过滤器，过滤除Insert对象之外的其它对象
-                TypedValue[] values = new TypedValue[] { new TypedValue((int)DxfCode.Start, "Insert"), new Autodesk.AutoCAD.DatabaseServices.TypedValue(1001, strExpNum), new Autodesk.AutoCAD.DatabaseServices.TypedValue(1001, logPipePointId) };
+                TypedValue[] values = new TypedValue[] { new TypedValue((int)DxfCode.Start, "Insert"), new Autodesk.AutoCAD.DatabaseServices.TypedValue(1001, strExpNum), new Autodesk.AutoCAD.DatabaseServices.TypedValue(1001, logPipePointId.ToString()) };
                 SelectionFilter filter = new SelectionFilter(values);
                 // 提示用户选择对象
                 PromptSelectionResult psr = ed.SelectAll(filter);
