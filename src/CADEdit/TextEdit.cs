@@ -31,7 +31,7 @@ namespace TortaFen.CADEdit
                     {
                         new TypedValue((int)DxfCode.Start, "Text"),
                         new TypedValue((int)DxfCode.LayerName,"*T*,缺陷代码*"),
-                        new TypedValue((int)DxfCode.ColorIndex,0)
+                        new TypedValue((int)DxfCode.ColorIndex,256)
                     };
                     //将过滤条件装配成一个SelectionFilter对象
                     SelectionFilter sf = new SelectionFilter(tvs);

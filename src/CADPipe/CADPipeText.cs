@@ -1189,16 +1189,16 @@ namespace TortaFen.CADPipe
                                         ResultBuffer buffer = record.Data;
 
 
-                                        // Both values are read from the Xrecord but not used; a
-                                        // record with fewer than two values throws, and the catch
-                                        // drops that text from the update.
+                                        // The first value is the point number the update is keyed
+                                        // by; a record with fewer than two values throws, and the
+                                        // catch drops that text from the update.
                                         string tmp_strLayerName = buffer.AsArray()[0].Value.ToString();
 
                                     string tmp_strSerchKeyString = buffer.AsArray()[1].Value.ToString();
 
 
                                     EntPipePoint tmp_PipePoint = new EntPipePoint();
-                                    tmp_PipePoint.ExpNum = tmp_text.TextString;
+                                    tmp_PipePoint.ExpNum = tmp_strLayerName;
                                     // Same axis swap as the database convention: MapX receives the
                                     // drawing Y coordinate.
                                     tmp_PipePoint.MapX = point.Y;
@@ -1305,7 +1305,7 @@ namespace TortaFen.CADPipe
 
 
                                         EntPipePoint tmp_PipePoint = new EntPipePoint();
-                                        tmp_PipePoint.ExpNum = tmp_text.TextString;
+                                        tmp_PipePoint.ExpNum = tmp_strLayerName;
                                        
 
                                         // ExplainX takes the drawing Y, keeping the survey
