@@ -10,18 +10,19 @@ namespace Com.Configure
     internal static class ScConfigFile
     {
         /// <summary>
-        /// 读取配置文件中的全部行
+        /// 读取配置文件中的全部行（新增的管线标准尚无配置文件时为空）
         /// </summary>
         internal static List<T> Read<T>(string path)
         {
-            return JsonConvert.DeserializeObject<List<T>>(File.ReadAllText(path));
+            return File.Exists(path) ? JsonConvert.DeserializeObject<List<T>>(File.ReadAllText(path)) : new List<T>();
         }
 
         /// <summary>
-        /// 把全部行写回配置文件
+        /// 把全部行写回配置文件（新增的管线标准在此建立自己的文件夹）
         /// </summary>
         internal static void Write<T>(string path, List<T> rows)
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, JsonConvert.SerializeObject(rows, Formatting.Indented));
         }
 
