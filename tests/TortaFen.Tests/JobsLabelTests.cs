@@ -162,14 +162,8 @@ namespace TortaFen.Tests
         [Fact]
         public void CGD_CDD_CFF_DrawFlagsWhereTheUserPicks()
         {
-            // YS3做成排放口，其图块改名为PSK（排放口扯旗只认PSK、GCPL006图块）
+            // YS3做成排放口（图块PSK，排放口扯旗只认PSK、GCPL006图块）
             DrawSampleMap(p => new DaoPipePoint().ModifyPipePointValue("Subsid", "排放口", "YS3", PointId("YS3")));
-            Database db = HostApplicationServices.WorkingDatabase;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))["PFK"], OpenMode.ForWrite)).Name = "PSK";
-                tr.Commit();
-            }
             Answer("W 495,2995 545,3005", "", "S", "520,3005");
             new CADCmdOperation().CmdPsGxCheQi_CGD();
             Answer("W 535,2995 545,3005", "", "535,2995");
