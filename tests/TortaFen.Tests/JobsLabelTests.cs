@@ -17,23 +17,6 @@ namespace TortaFen.Tests
     /// </summary>
     public class JobsLabelTests : JobFixture
     {
-        /// <summary>
-        /// 在事务中处理模型空间的实体（未删除的）
-        /// </summary>
-        private static List<T> Drawn<T>(Action<List<T>> change = null) where T : Entity
-        {
-            Database db = HostApplicationServices.WorkingDatabase;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                BlockTableRecord ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                List<T> list = ms.Cast<ObjectId>().Where(b => !b.IsErased).Select(b => tr.GetObject(b, OpenMode.ForWrite)).OfType<T>().ToList();
-                change?.Invoke(list);
-                tr.Commit();
-                return list;
-            }
-        }
-
         private static string App(Entity entity)
         {
             return entity.XData == null ? "" : entity.XData.AsArray().First(b => b.TypeCode == 1001).Value.ToString();

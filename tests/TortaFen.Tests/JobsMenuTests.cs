@@ -118,7 +118,7 @@ namespace TortaFen.Tests
             // ArcDemo本身；Demo的构造函数只从作者磁盘加载主题程序集，此处不运行它
             ((Demo)FormatterServices.GetUninitializedObject(typeof(Demo))).arcDemo();
 
-            List<Entity> entities = ModelSpace();
+            List<Entity> entities = Drawn<Entity>();
             Line line = (Line)entities[0];
             Assert.Equal(new Point3d(50, 50, 0), line.StartPoint);
             Assert.Equal(75, line.EndPoint.X, 6);
@@ -137,7 +137,7 @@ namespace TortaFen.Tests
         {
             EntPipePoint point = new DaoPipePoint().GetData().Single(b => b.ExpNum == strExpNum);
             new CADPipePoint().DrawPoint(point);
-            return ModelSpace().OfType<BlockReference>().Single();
+            return Drawn<BlockReference>().Single();
         }
 
         private static string LayerColour(Entity entity)
@@ -145,17 +145,6 @@ namespace TortaFen.Tests
             using (Transaction tr = HostApplicationServices.WorkingDatabase.TransactionManager.StartTransaction())
             {
                 return ((LayerTableRecord)tr.GetObject(entity.LayerId, OpenMode.ForRead)).Color.ToString();
-            }
-        }
-
-        private static List<Entity> ModelSpace()
-        {
-            Database db = HostApplicationServices.WorkingDatabase;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                BlockTableRecord ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                return ms.Cast<ObjectId>().Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).ToList();
             }
         }
     }

@@ -26,30 +26,21 @@ namespace TortaFen.Tests
         private readonly CADPipePline cadPline = new CADPipePline();
 
         /// <summary>
-        /// 模型空间中未删除、带扩展字典（管线数据）的实体
+        /// 模型空间中带扩展字典（管线数据）的实体
         /// </summary>
-        private static List<T> Drawn<T>() where T : Entity
+        private static List<T> PipeObjects<T>() where T : Entity
         {
-            Database db = HostApplicationServices.WorkingDatabase;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                BlockTable bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                BlockTableRecord ms = (BlockTableRecord)tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                List<T> list = ms.Cast<ObjectId>().Where(b => !b.IsErased).Select(b => tr.GetObject(b, OpenMode.ForRead)).OfType<T>()
-                    .Where(b => b.ExtensionDictionary != ObjectId.Null).ToList();
-                tr.Commit();
-                return list;
-            }
+            return Drawn<T>().Where(b => b.ExtensionDictionary != ObjectId.Null).ToList();
         }
 
         private List<EntPipePoint> DrawnPoints()
         {
-            return Drawn<BlockReference>().Select(b => cadPoint.GetPipePointEntity(b)).ToList();
+            return PipeObjects<BlockReference>().Select(b => cadPoint.GetPipePointEntity(b)).ToList();
         }
 
         private List<EntPipePline> DrawnLines()
         {
-            return Drawn<Line>().Select(b => cadPline.GetPipePlineEntity(b)).ToList();
+            return PipeObjects<Line>().Select(b => cadPline.GetPipePlineEntity(b)).ToList();
         }
 
         /// <summary>
@@ -57,7 +48,7 @@ namespace TortaFen.Tests
         /// </summary>
         private List<BlockReference> Blocks(string expNum)
         {
-            return Drawn<BlockReference>().Where(b => cadPoint.GetPipePointEntity(b).ExpNum == expNum).ToList();
+            return PipeObjects<BlockReference>().Where(b => cadPoint.GetPipePointEntity(b).ExpNum == expNum).ToList();
         }
 
         /// <summary>
@@ -65,7 +56,7 @@ namespace TortaFen.Tests
         /// </summary>
         private List<Line> Lines(string ben, string end)
         {
-            return Drawn<Line>().Where(b => cadPline.GetPipePlineEntity(b).BenExpNum == ben && cadPline.GetPipePlineEntity(b).EndExpNum == end).ToList();
+            return PipeObjects<Line>().Where(b => cadPline.GetPipePlineEntity(b).BenExpNum == ben && cadPline.GetPipePlineEntity(b).EndExpNum == end).ToList();
         }
 
         /// <summary>
