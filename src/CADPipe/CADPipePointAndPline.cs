@@ -131,16 +131,24 @@ namespace TortaFen.CADPipe
         }
 
         /// <summary>
-        /// 批量替换点号：把管点（按Id）的点号改为point.ExpNum，并重画该管点，返回修改的条数
+        /// 批量替换点号：把管点（按Id）的点号改为point.ExpNum，并重画该管点；isUpdatePline为true时其管段随之改点号并重画，返回修改的条数
         /// </summary>
-        public int UpdatePointExpNum(Com.Entity.Pipe.EntPipePoint point)
+        public int UpdatePointExpNum(Com.Entity.Pipe.EntPipePoint point, bool isUpdatePline = false)
         {
             int iNum = new DaoFactory.DaoPipe.DaoPipePoint().ModifyExpNum(point.ExpNum, point.Id);
             if (iNum > 0)
             {
                 CADPipePoint CADPipePoints = new CADPipePoint();
+                if (isUpdatePline)
+                {
+                    CADPipePoints.DeletePipeLine(point.ObjectId, point.ExpNum, false);
+                }
                 CADPipePoints.DeletePoint(point.ObjectId);
                 CADPipePoints.DrawPoint(point, CADAppliction.Param);
+                if (isUpdatePline)
+                {
+                    CADPipePoints.DrawUpdatePipeLine(point.ExpNum, CADAppliction.Param);
+                }
             }
             return iNum;
         }

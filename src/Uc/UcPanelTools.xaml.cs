@@ -331,7 +331,7 @@ namespace TortaFen.Uc
                         intSameNumCount++;
                         continue;
                     }
-                    intChangeNum += new CADPipePointAndPline().UpdatePointExpNum(entPipePoint);
+                    intChangeNum += new CADPipePointAndPline().UpdatePointExpNum(entPipePoint, chkTXUpdatePlinePoint.IsChecked.Value);
                 }
 
                 // Called once after the loop so the helper objects created during point picking

@@ -209,6 +209,12 @@ namespace TortaFen.Uc
                             strExpNum = entPipePoint.ExpNum;
                             this.logPointId = logPointId;
                             entPipePoint.Id = logPointId;
+                            // 图上已有的该管点与其管线先删去，下面按改写后的数据重画
+                            if (cadPipePoint.GetPointBlock(entPipePoint.ExpNum, logPointId) != null)
+                            {
+                                cadPipePoint.DeletePipeLine(CADAppliction.PointObjectId, entPipePoint.ExpNum, false);
+                                cadPipePoint.DeletePoint(CADAppliction.PointObjectId);
+                            }
                         }
                         else
                         {

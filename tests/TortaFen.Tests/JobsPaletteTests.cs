@@ -144,11 +144,18 @@ namespace TortaFen.Tests
             CADViewTable.ZoomWindow(new Point3d(form.Y.Value + 10, form.X.Value + 10, 0), new Point3d(form.Y.Value - 10, form.X.Value - 10, 0));
             Assert.Equal((new Point2d(620, 3000), 20.0, 20.0), (View().CenterPoint, View().Width, View().Height));
 
-            // 添加已有的点号并确认编辑：按键入的点号和为它查到的Id改写
-            EntPipePoint again = new EntPipePoint { ExpNum = "YS4", X = 3030, Y = 540, Z = 10.4 };
+            // 添加已有的点号并确认编辑：按键入的点号和为它查到的Id改写，图上原有的管点与管线换成新画的
+            EntPipePoint again = new EntPipePoint { ExpNum = "YS4", X = 3030, Y = 545, Z = 10.4 };
             long id = daoPoint.IsHasPoint(again.ExpNum);
             Assert.Equal(1, daoPoint.ModifyData(again, again.ExpNum, id));
+            again.Id = id;
+            Assert.NotNull(cadPoint.GetPointBlock(again.ExpNum, id));
+            cadPoint.DeletePipeLine(CADAppliction.PointObjectId, again.ExpNum, false);
+            cadPoint.DeletePoint(CADAppliction.PointObjectId);
+            CADAppliction.PointObjectId = cadPoint.DrawPoint(again, CADAppliction.Param);
+            cadPoint.DrawUpdatePipeLine(again.ExpNum, CADAppliction.Param);
             Assert.Equal(10.4, daoPoint.GetData("YS4")[0].Z);
+            Assert.Equal(("YSPoint 545,3030", "YSLine 545,3030 540,3000"), (PointAt("YS4"), LineAt("YS4", "YS2")));
         }
 
         [Fact]
@@ -292,23 +299,36 @@ namespace TortaFen.Tests
             DrawSampleMap();
             long ys3 = daoPoint.GetData("YS3")[0].Id;
             // 起始位置1、长度1、替换文本W：YS1→WS1（已有）、YS3→WS3
-            Answer("C 499,2999 501,3001", "C 579,2999 581,3001", "");
             int intChangeNum = 0, intSameNumCount = 0;
-            foreach (EntPipePoint entPipePoint in cadPoint.GetPipePoints(true))
+            void Replace(bool chkTXUpdatePlinePoint)
             {
-                entPipePoint.ExpNum = "W" + entPipePoint.ExpNum.Substring(1);
-                if (daoPoint.IsHasPoint(entPipePoint.ExpNum, entPipePoint.Id))
+                foreach (EntPipePoint entPipePoint in cadPoint.GetPipePoints(true))
                 {
-                    intSameNumCount++;
-                    continue;
+                    entPipePoint.ExpNum = "W" + entPipePoint.ExpNum.Substring(1);
+                    if (daoPoint.IsHasPoint(entPipePoint.ExpNum, entPipePoint.Id))
+                    {
+                        intSameNumCount++;
+                        continue;
+                    }
+                    intChangeNum += new CADPipePointAndPline().UpdatePointExpNum(entPipePoint, chkTXUpdatePlinePoint);
                 }
-                intChangeNum += new CADPipePointAndPline().UpdatePointExpNum(entPipePoint);
             }
+            Answer("C 499,2999 501,3001", "C 579,2999 581,3001", "");
+            Replace(false);
 
             Assert.Equal((1, 1), (intChangeNum, intSameNumCount));
             Assert.Equal((ys3, 1, 0), (daoPoint.GetData("WS3")[0].Id, daoPoint.GetData("YS1").Count, daoPoint.GetData("YS3").Count));
             Assert.Equal(("", "WSPoint 580,3000", "YSPoint 500,3000"), (PointAt("YS3"), PointAt("WS3"), PointAt("YS1")));
             Assert.Equal(ys3, DrawnPoints().Single(b => b.ExpNum == "WS3").Id);
+            // 未勾选“同时更新管段点号”：管段仍是旧点号
+            Assert.Equal(("YS3", "YSLine 540,3000 580,3000"), (daoPline.GetPipePlineDataFromExpNum("YS2").Single(b => b.D_S == "400").EndExpNum, LineAt("YS2", "YS3")));
+
+            // 勾选：YS4→WS4，管段随之改号并重画
+            Answer("C 539,3029 541,3031", "");
+            Replace(true);
+            Assert.Equal(2, intChangeNum);
+            Assert.Equal("WS4", daoPline.GetPipePlineDataFromExpNum("YS2").Single(b => b.D_S == "200").BenExpNum);
+            Assert.Equal(("", "WSLine 540,3030 540,3000"), (LineAt("YS4", "YS2"), LineAt("WS4", "YS2")));
         }
 
         [Fact]
