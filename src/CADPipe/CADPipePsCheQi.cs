@@ -1230,7 +1230,7 @@ namespace TortaFen.CADPipe
 
                         TypedValue[] tvsLine = new TypedValue[]{
                             new TypedValue((int)DxfCode.Start, "Line,LWPOLYLINE"),
-                            new TypedValue((int)DxfCode.LayerName, "PL*,WL*,YL*,排水*"),//图层过滤
+                            new TypedValue((int)DxfCode.LayerName, PsLineLayerFilter),//图层过滤
                            };
                         SelectionFilter sfLine = new SelectionFilter(tvsLine);
                         PromptSelectionResult psrLine = aed.SelectCrossingWindow(ptUp, ptDn, sfLine);

@@ -195,10 +195,10 @@ namespace TortaFen.Tests
         public void PSz_GSz_FlagWellsAutomaticallyOrAtTheStoredPosition()
         {
             DrawSampleMap();
-            // 这种扯旗只找PL*、WL*、YL*、排水*图层上的管线，本图只画井旗
+            // 井旗之下是井上各管线的管底高程：地面高程减该端埋深
             Answer("W 535,2995 545,3005", "");
             new CADCmdOperation().cmdCheQi_Ps_SZ2();
-            Assert.Equal(new[] { "YS2&JD:10.00/8.10(3)" }, Flags());
+            Assert.Equal(new[] { "YS2&JD:10.00/8.10(3)", "YS2-YS1&GD:D300/8.50(2)", "YS2-YS3&GD:D400/8.40(2)", "YS2-YS4&GD:D200/8.80(2)" }, Flags());
             Assert.Equal("540,3000 542.12,2997.88 右", Flag("YS2"));
 
             EraseFlags();
@@ -207,6 +207,7 @@ namespace TortaFen.Tests
             Answer("W 535,2995 545,3005", "");
             new CADCmdOperation().cmdCheQi_Ps_Sz2_Update_FromMdb();
             Assert.Equal("540,3000 530,3006 右", Flag("YS2"));
+            Assert.Equal(new[] { "YS2&JD:10.00/8.10(3)", "YS2-YS1&GD:D300/8.50(2)", "YS2-YS3&GD:D400/8.40(2)", "YS2-YS4&GD:D200/8.80(2)" }, Flags());
             Assert.All(Drawn<DBText>().Where(b => b.Layer == "注记"), b => Assert.Equal(0.7, b.Height));
         }
 
