@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using OfficeOpenXml;
 using System.Data;
 using System.Data.OleDb;
+using Microsoft.Data.Sqlite;
 using TortaFen.CADPipe;
 
 namespace TortaFen.Win
@@ -365,15 +366,15 @@ namespace TortaFen.Win
         private List<Com.Entity.EntCoordinate> GetCoordinateData_Mdb()
         {
             List<Com.Entity.EntCoordinate> EntList = new List<Com.Entity.EntCoordinate>();
-            OleDbConnection conn = new OleDbConnection();
+            SqliteConnection conn = new SqliteConnection();
             try
             {
-                string sConnStr = GetConnString(PathString);
+                string sConnStr = new SqliteConnectionStringBuilder { DataSource = PathString, Pooling = false }.ToString();
                 conn.ConnectionString = sConnStr;
                 conn.Open();
                 // Expects a table named Coordinate with the columns SurNum, X, Y and Surf_H.
-                OleDbCommand cmd = new OleDbCommand("Select * From Coordinate", conn);
-                OleDbDataReader dr = cmd.ExecuteReader();
+                SqliteCommand cmd = new SqliteCommand("Select * From Coordinate", conn);
+                SqliteDataReader dr = cmd.ExecuteReader();
                 while (dr.Read())
                 {
                     string strMeasureNum = Convert.ToString(dr["SurNum"]).Trim();//测点号
@@ -406,7 +407,7 @@ namespace TortaFen.Win
                     }
                 }
             }
-            catch (OleDbException ex)
+            catch (SqliteException ex)
             {
                 System.Windows.MessageBox.Show("获取Mdb数据库的Coordinate发生错误: " + ex.Message);
             }
