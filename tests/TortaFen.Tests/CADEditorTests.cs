@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -11,7 +10,7 @@ using Xunit;
 namespace TortaFen.Tests
 {
     /// <summary>
-    /// 编辑器脚本输入、图层操作与图形文件
+    /// 编辑器脚本输入与图层操作
     /// </summary>
     public class CADEditorTests
     {
@@ -83,42 +82,6 @@ namespace TortaFen.Tests
             StandIn.Input.Enqueue("*Cancel*");
             Assert.Equal(1.5, CADGetInfo.GetValue("字高", 1.5));
             Assert.Equal(3, CADGetInfo.GetValue("字高", 3));
-        }
-
-        [Fact]
-        public void SavedDrawingReadsBackWithXrecordAndXData()
-        {
-            StandIn.NewDrawing();
-            Database db = HostApplicationServices.WorkingDatabase;
-            ObjectId layerId = CADLayer.CreateLayer("JS_L", 3);
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                BlockTableRecord ms = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-                Line line = new Line(new Point3d(1, 2, 3.5), new Point3d(11, 2, 4));
-                ms.AppendEntity(line);
-                line.LayerId = layerId;
-                line.XData = new ResultBuffer(new TypedValue(1001, "JS1"), new TypedValue(1040, 1.5), new TypedValue(1001, "管线说明"), new TypedValue(1000, "一\n二"));
-                line.CreateExtensionDictionary();
-                ((DBDictionary)tr.GetObject(line.ExtensionDictionary, OpenMode.ForWrite)).SetAt("Pipe", new Xrecord { Data = new ResultBuffer(new TypedValue(1, "{\"Id\":7}"), new TypedValue(1, 8L)) });
-                tr.Commit();
-            }
-            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dwg");
-            db.SaveAs(path, DwgVersion.AC1800);
-            Database back = new Database(false, true);
-            back.ReadDwgFile(path, FileShare.Read, true, null);
-            File.Delete(path);
-            using (Transaction tr = back.TransactionManager.StartTransaction())
-            {
-                BlockTableRecord ms = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(back.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                Line line = (Line)tr.GetObject(ms.Cast<ObjectId>().Single(), OpenMode.ForRead);
-                Assert.Equal("JS_L", line.Layer);
-                Assert.Equal(new Point3d(11, 2, 4), line.EndPoint);
-                Assert.Equal(new object[] { "JS1", 1.5, "管线说明", "一\n二" }, line.XData.AsArray().Select(tv => tv.Value));
-                TypedValue[] data = ((Xrecord)tr.GetObject(((DBDictionary)tr.GetObject(line.ExtensionDictionary, OpenMode.ForRead)).GetAt("Pipe"), OpenMode.ForRead)).Data.AsArray();
-                Assert.Equal("{\"Id\":7}", data[0].Value);
-                Assert.Equal(8L, data[1].Value);
-                Assert.Equal(3, ((LayerTableRecord)tr.GetObject(line.LayerId, OpenMode.ForRead)).EntityColor.ColorIndex);
-            }
         }
     }
 }

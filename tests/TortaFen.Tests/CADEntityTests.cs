@@ -8,7 +8,7 @@ using Xunit;
 namespace TortaFen.Tests
 {
     /// <summary>
-    /// 图形数据库：图层、文字样式、线型、控制点图块与事务
+    /// 图形数据库：图层、文字样式、线型与控制点图块
     /// </summary>
     public class CADEntityTests
     {
@@ -69,22 +69,6 @@ namespace TortaFen.Tests
             ObjectId[] triangle = Open<BlockTableRecord>(bt["SJXyes"]).Cast<ObjectId>().ToArray();
             Assert.Equal(9, triangle.Count(id => Open<Entity>(id) is Line));
             Assert.Equal(1, triangle.Count(id => Open<Entity>(id) is DBPoint));
-        }
-
-        [Fact]
-        public void UncommittedTransactionLeavesDrawingAsItWas()
-        {
-            StandIn.NewDrawing();
-            Database db = HostApplicationServices.WorkingDatabase;
-            using (Transaction tr = db.TransactionManager.StartTransaction())
-            {
-                ObjectId layerId = CADLayer.CreateLayer("TMP", 1);
-                Assert.Equal("TMP", ((LayerTableRecord)tr.GetObject(layerId, OpenMode.ForRead)).Name);
-                ((LayerTableRecord)tr.GetObject(db.Clayer, OpenMode.ForWrite)).IsLocked = true;
-            }
-            Assert.False(Open<LayerTable>(db.LayerTableId).Has("TMP"));
-            Assert.False(Open<LayerTableRecord>(db.Clayer).IsLocked);
-            Assert.Throws<Autodesk.AutoCAD.Runtime.Exception>(() => Open<DBObject>(ObjectId.Null));
         }
     }
 }

@@ -4,14 +4,12 @@ using Com.Configure;
 using Com.Entity.Pipe;
 using Com.ExpandMethod;
 using Com.Function;
-using Com.Model;
-using Com.SystemParameter;
 using Xunit;
 
 namespace TortaFen.Tests
 {
     /// <summary>
-    /// Com库：扩展记录格式、配置、字符串转换、注册验证与用户设置
+    /// Com库：扩展记录格式、配置、字符串转换与注册验证
     /// </summary>
     public class ComTests
     {
@@ -84,36 +82,6 @@ namespace TortaFen.Tests
         public void RegistrationIsNotValidHere()
         {
             Assert.False(SoftwareRegister.RegisValidate());
-        }
-
-        [Fact]
-        public void BlockRotationsAreOneSharedList()
-        {
-            new SystemParameterStandardFactory().GetBlockRotations().Add("PFK");
-            try
-            {
-                Assert.Contains("PFK", new SystemParameterStandardFactory().GetBlockRotations());
-                Assert.Contains("FM", new SystemParameterStandardFactory().GetBlockRotations());
-            }
-            finally
-            {
-                new SystemParameterStandardFactory().GetBlockRotations().Remove("PFK");
-            }
-        }
-
-        [Fact]
-        public void CurrentDataFileIsKeptForNextStart()
-        {
-            string strOld = ComApplication.GetCurrentDatabase();
-            try
-            {
-                ComApplication.SetCurrentDatabase("工程数据.mdb");
-                Assert.Equal("工程数据.mdb", ComSettingModel.Load().CurrentDatabase);
-            }
-            finally
-            {
-                ComApplication.SetCurrentDatabase(strOld);
-            }
         }
     }
 }

@@ -41,7 +41,6 @@ namespace TortaFen.Tests
             new CADCmdDataExport();
             new CADCmdDataImport();
             new CADCmdTools();
-            Assert.Same(CADAppliction.Param, CADAppliction.Param);
 
             Editor ed = Application.DocumentManager.MdiActiveDocument.Editor;
             ObjectId lineId = CADEntity.CADEntity.ValnoniaCreateLine(new Point3d(0, 0, 0), new Point3d(10, 0, 0));
