@@ -369,7 +369,7 @@ namespace TortaFen.Win
             SqliteConnection conn = new SqliteConnection();
             try
             {
-                string sConnStr = new SqliteConnectionStringBuilder { DataSource = PathString, Pooling = false }.ToString();
+                string sConnStr = GetConnString(PathString);
                 conn.ConnectionString = sConnStr;
                 conn.Open();
                 // Expects a table named Coordinate with the columns SurNum, X, Y and Surf_H.
@@ -423,13 +423,8 @@ namespace TortaFen.Win
         /// <param name="s">路径</param>
         public static string GetConnString(string s)
         {
-            // Same provider choice as for xls files: Jet in a 32-bit process, ACE in a 64-bit one.
-            string conString = "Provider=Microsoft.Jet.OLEDB.4.0; Data source=" + s;
-            if (IntPtr.Size == 8)//64位
-            {
-                conString = "Provider=Microsoft.ACE.OLEDB.12.0; Data source=" + s;
-            }
-            return conString;
+            // 与数据文件相同的提供程序（DaoConnection）
+            return new SqliteConnectionStringBuilder { DataSource = s, Pooling = false }.ToString();
         }
         #endregion
 
