@@ -174,15 +174,16 @@ namespace TortaFen
         {
             double douAngle = 0;
             // The arctangent only covers (-PI/2, PI/2), so the sign tests below choose which
-            // half-turn to add. When X is equal at both points, the division gives an infinite
+            // turn to add: none up and to the right, a whole turn down and to the right, a half
+            // turn to the left. When X is equal at both points, the division gives an infinite
             // value, and Math.Atan turns that into plus or minus PI/2.
             double douTanAngle = Math.Atan((LineEndPoint.Y - LineStartPoint.Y) / (LineEndPoint.X - LineStartPoint.X));
 
-            if (LineEndPoint.Y - LineStartPoint.Y > 0 && LineEndPoint.X - LineStartPoint.X > 0)
+            if (LineEndPoint.Y - LineStartPoint.Y >= 0 && LineEndPoint.X - LineStartPoint.X >= 0)
             {
                 douAngle = douTanAngle;
             }
-            else if (LineEndPoint.Y - LineStartPoint.Y > 0 && LineEndPoint.X - LineStartPoint.X < 0)
+            else if (LineEndPoint.Y - LineStartPoint.Y < 0 && LineEndPoint.X - LineStartPoint.X >= 0)
             {
                 douAngle = Math.PI * 2 + douTanAngle;
             }
@@ -236,7 +237,7 @@ namespace TortaFen
         {
             double douTanAngle = CADFunction.GetLineAngle(LineStartPoint, LineEndPoint);
 
-            if ((double)Math.PI / 2 < douTanAngle && douTanAngle < (double)Math.PI || (double)Math.PI * 3 / 4 < douTanAngle && douTanAngle < Math.PI * 2)
+            if ((double)Math.PI / 2 < douTanAngle && douTanAngle < (double)Math.PI || (double)Math.PI <= douTanAngle && douTanAngle < Math.PI * 3 / 2)
             {
                 douTanAngle = douTanAngle - Math.PI;
             }
@@ -256,11 +257,12 @@ namespace TortaFen
         {
             // PYNum moves each end toward the other along the line, so a positive value shortens
             // the segment at both ends and a negative value lengthens it. The branches pick Angle
-            // or Angle + PI so that each end always moves toward the opposite end. The ref points
-            // are only read and are never modified.
+            // or Angle + PI so that each end always moves toward the opposite end; a vertical
+            // line has the angle PI/2, which points from the start to the end when it runs
+            // upward. The ref points are only read and are never modified.
             double Angle = CADFunction.GetLineAngleJust(LineSpoint, LineEpoint);
 
-            if (LineSpoint.X < LineEpoint.X)
+            if (LineSpoint.X < LineEpoint.X || LineSpoint.X == LineEpoint.X && LineSpoint.Y < LineEpoint.Y)
             {
                 SMpoint = new Point3d(LineSpoint.X + PYNum * Math.Cos(Angle), LineSpoint.Y + PYNum * Math.Sin(Angle), LineSpoint.Z);
                 EMpoint = new Point3d(LineEpoint.X + PYNum * Math.Cos(Angle + Math.PI), LineEpoint.Y + PYNum * Math.Sin(Angle + Math.PI), LineEpoint.Z);
@@ -363,12 +365,14 @@ namespace TortaFen
                                     trans.AddNewlyCreatedDBObject(ent, true);
                                 }
 
-                                Autodesk.AutoCAD.DatabaseServices.Database ddb = new Autodesk.AutoCAD.DatabaseServices.Database(false, true);
                                 // Wblock writes the exploded entities into a new database, using
-                                // the current UCS origin as its base point. Each file is named
-                                // after the block, so the names must be valid as file names.
-                                ddb = db.Wblock(objectIdCollection, db.Ucsorg);
-                                ddb.SaveAs("D:\\" + blockRef.Name + ".dwg", Autodesk.AutoCAD.DatabaseServices.DwgVersion.AC1800);
+                                // the current UCS origin as its base point; the database is
+                                // disposed once it is saved. Each file is named after the block,
+                                // with characters that a file name cannot hold replaced by "_".
+                                using (Autodesk.AutoCAD.DatabaseServices.Database ddb = db.Wblock(objectIdCollection, db.Ucsorg))
+                                {
+                                    ddb.SaveAs("D:\\" + string.Join("_", blockRef.Name.Split(System.IO.Path.GetInvalidFileNameChars())) + ".dwg", Autodesk.AutoCAD.DatabaseServices.DwgVersion.AC1800);
+                                }
                                 foreach (ObjectId idk in objectIdCollection)
                                 {
                                     Entity ent = trans.GetObject(idk, OpenMode.ForWrite) as Entity;
@@ -463,10 +467,10 @@ namespace TortaFen
             double endx = LineObject.EndPoint.X;
             double endy = LineObject.EndPoint.Y;
 
-            // The test checks the Y residual against the line through both ends, rounded to 5
-            // decimals, so it acts as a tolerance of about 0.000005. Only X and Y are compared,
-            // and the point may lie beyond the segment's ends.
-            if ((Math.Round(y - starty - (endy - starty) / (endx - startx) * (x - startx), 5)) == 0)
+            // The test checks the Y residual against the line through both ends (the X residual
+            // for a vertical line), rounded to 5 decimals, so it acts as a tolerance of about
+            // 0.000005. Only X and Y are compared, and the point may lie beyond the segment's ends.
+            if ((Math.Round(endx == startx ? x - startx : y - starty - (endy - starty) / (endx - startx) * (x - startx), 5)) == 0)
             {
                 return true;
             }

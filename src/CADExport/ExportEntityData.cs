@@ -1,6 +1,7 @@
 using AcApp = Autodesk.AutoCAD.ApplicationServices.Application;
 using AcRx = Autodesk.AutoCAD.Runtime;
 using System.Collections.Generic;
+using System.Globalization;
 
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -57,7 +58,7 @@ namespace TortaFen.CADExport
                             // Fields are joined without quoting, so a layer name containing a
                             // comma shifts the columns. Radius uses two decimals and coordinates
                             // three, e.g. 1.5 becomes "1.50" and 10 becomes "10.000".
-                            string dataLineInfo = circle.Layer + "," + circle.ColorIndex.ToString() + "," + circle.Radius.ToString("0.00") + "," + centerPoint.X.ToString("0.000") + "," + centerPoint.Y.ToString("0.000") + "," + centerPoint.Z.ToString("0.000");
+                            string dataLineInfo = circle.Layer + "," + circle.ColorIndex.ToString() + "," + circle.Radius.ToString("0.00", CultureInfo.InvariantCulture) + "," + centerPoint.X.ToString("0.000", CultureInfo.InvariantCulture) + "," + centerPoint.Y.ToString("0.000", CultureInfo.InvariantCulture) + "," + centerPoint.Z.ToString("0.000", CultureInfo.InvariantCulture);
                             dataLineInfos.Add(dataLineInfo);
                         }
                         // The header line is always written first, so even a one-circle export

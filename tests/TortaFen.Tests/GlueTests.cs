@@ -29,6 +29,19 @@ namespace TortaFen.Tests
         }
 
         [Fact]
+        public void LineAngleFollowsTheLineAndOffsetEndsMoveInward()
+        {
+            Point3d o = Point3d.Origin;
+            Assert.Equal(System.Math.PI * 3 / 4, CADFunction.GetLineAngle(o, new Point3d(-1, 1, 0)), 9);
+            Assert.Equal(System.Math.PI * 7 / 4, CADFunction.GetLineAngle(o, new Point3d(1, -1, 0)), 9);
+            Assert.Equal(System.Math.PI / 2, CADFunction.GetLineAngle(o, new Point3d(0, 1, 0)), 9);
+            Point3d s = o, e = new Point3d(0, 10, 0);
+            CADFunction.GetLineSEpoint(ref s, ref e, 1, out Point3d sm, out Point3d em);
+            Assert.Equal(1, sm.Y, 9);
+            Assert.Equal(9, em.Y, 9);
+        }
+
+        [Fact]
         public void CommandClassesLoadNoWpfAndEscClearsPickfirst()
         {
             StandIn.NewDrawing();

@@ -3,6 +3,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Runtime;
@@ -73,15 +74,17 @@ namespace TortaFen.CADEntity.CADBlock
                                         ObjectIdColl.Add(openBlockTableRecode.AppendEntity(ent));
                                         trans.AddNewlyCreatedDBObject(ent, true);
                                     }
-                                    Database destdb = new Database(false, true);
-                                    // The new Database made just above is replaced by the one
-                                    // Wblock returns. Wblock copies only the exploded entities,
-                                    // with the UCS origin as the base point.
-                                    destdb = db.Wblock(ObjectIdColl, db.Ucsorg);
-                                    // The block name becomes the file name, so blocks with the
-                                    // same name overwrite each other. Files are saved in the
-                                    // AutoCAD 2004 format.
-                                    destdb.SaveAs(path + block.Name + ".dwg", DwgVersion.AC1800);
+                                    // Wblock copies only the exploded entities, with the UCS
+                                    // origin as the base point, into a database that is disposed
+                                    // once it is saved.
+                                    using (Database destdb = db.Wblock(ObjectIdColl, db.Ucsorg))
+                                    {
+                                        // The block name becomes the file name, with characters
+                                        // that a file name cannot hold (the "*" of anonymous
+                                        // blocks) replaced by "_". Files are saved in the AutoCAD
+                                        // 2004 format.
+                                        destdb.SaveAs(path + string.Join("_", block.Name.Split(System.IO.Path.GetInvalidFileNameChars())) + ".dwg", DwgVersion.AC1800);
+                                    }
 
                                     // The exploded pieces and the temporary insert are erased, so
                                     // model space ends up unchanged apart from ids that were used.
@@ -96,6 +99,10 @@ namespace TortaFen.CADEntity.CADBlock
                         }
                         catch (System.Exception)
                         {
+                            // A failed block ends the export: the transaction is not committed,
+                            // so its temporary entities are rolled back, and the command reports
+                            // the error.
+                            throw;
                         }
 
                     }
@@ -143,9 +150,10 @@ namespace TortaFen.CADEntity.CADBlock
                             attText = (AttributeReference)tr.GetObject(blockattributeid, OpenMode.ForRead);//记录属性
 
                         }
-                        // Coordinates are written with three decimals, e.g. 12.3456 gives
-                        // "12.346". Only attribute X and Y are written, not Z.
-                        str.Add(blockstr.Name + "," + blockstr.Layer + "," + attText.TextString + "," + pt.X.ToString("0.000") + "," + pt.Y.ToString("0.000") + ","+ pt.Z.ToString("0.000") + "," + attText.Position.X.ToString("0.000") + "," + attText.Position.Y.ToString("0.000"));
+                        // Coordinates are written with three decimals and a point whatever the
+                        // regional settings, e.g. 12.3456 gives "12.346". Only attribute X and Y
+                        // are written, not Z.
+                        str.Add(blockstr.Name + "," + blockstr.Layer + "," + attText.TextString + "," + pt.X.ToString("0.000", CultureInfo.InvariantCulture) + "," + pt.Y.ToString("0.000", CultureInfo.InvariantCulture) + ","+ pt.Z.ToString("0.000", CultureInfo.InvariantCulture) + "," + attText.Position.X.ToString("0.000", CultureInfo.InvariantCulture) + "," + attText.Position.Y.ToString("0.000", CultureInfo.InvariantCulture));
                     }
                     FileClass.WriteFile(str);
                     tr.Commit();
