@@ -88,16 +88,17 @@ namespace TortaFen
         /// <returns></returns>
         public virtual string CalculationMapName(double x, double y, int Numteric = 0)
         {
-            // Returns an empty string when either coordinate is zero or negative, or when either
-            // number's string form has four characters or fewer.
+            // Returns an empty string when either coordinate is below 1000, whose snapped value
+            // has fewer than the four characters a name takes, or when either number's string
+            // form has four characters or fewer.
             string strReturn = "";
-            if (x > 0 && y > 0)
+            if (x >= 1000 && y >= 1000)
             {
                 string x2 = x.ToString();
                 string y2 = y.ToString();
 
                 // The string length test counts the decimal point and fraction digits, so a value
-                // such as 12.5 passes this check.
+                // such as 1000.5 passes this check.
                 if (y2.Length > 4 && x2.Length > 4)
                 {
                     // Snaps y down to a multiple of 200 and keeps its first four characters. For

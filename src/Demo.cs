@@ -14,11 +14,14 @@ namespace TortaFen
 
         public Demo()
         {
-            // The theme assemblies are loaded from fixed absolute paths each time Demo is
-            // constructed. LoadFile throws if a file is missing, and then the command class cannot
-            // be created.
-            var Assem0504_1 = System.Reflection.Assembly.LoadFile(@"D:\ProgramWriteFiles\2021\CyroNo2021\DllFiles\MaterialDesignThemesNet452\MaterialDesignColors.dll");
-            var Assem0504_2 = System.Reflection.Assembly.LoadFile(@"D:\ProgramWriteFiles\2021\CyroNo2021\DllFiles\MaterialDesignThemesNet452\MaterialDesignThemes.Wpf.dll");
+            // The theme assemblies are loaded from the plug-in's own folder each time Demo is
+            // constructed, when both are there; without them the commands still run.
+            string strDllFolder = System.IO.Path.GetDirectoryName(typeof(Demo).Assembly.Location);
+            if (System.IO.File.Exists(System.IO.Path.Combine(strDllFolder, "MaterialDesignColors.dll")) && System.IO.File.Exists(System.IO.Path.Combine(strDllFolder, "MaterialDesignThemes.Wpf.dll")))
+            {
+                var Assem0504_1 = System.Reflection.Assembly.LoadFile(System.IO.Path.Combine(strDllFolder, "MaterialDesignColors.dll"));
+                var Assem0504_2 = System.Reflection.Assembly.LoadFile(System.IO.Path.Combine(strDllFolder, "MaterialDesignThemes.Wpf.dll"));
+            }
         }
 
         [CommandMethod("LineDemo")]

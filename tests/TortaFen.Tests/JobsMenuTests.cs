@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
@@ -115,8 +114,8 @@ namespace TortaFen.Tests
             Database db = HostApplicationServices.WorkingDatabase;
             // LineDemo画的直线（其后的MainWindow是WPF窗口）
             AddEntity2ModelSpaceTool.AddLine(db, new Point3d(50, 50, 0), 50, 60);
-            // ArcDemo本身；Demo的构造函数只从作者磁盘加载主题程序集，此处不运行它
-            ((Demo)FormatterServices.GetUninitializedObject(typeof(Demo))).arcDemo();
+            // ArcDemo本身；程序集旁没有主题程序集，Demo照样建成
+            new Demo().arcDemo();
 
             List<Entity> entities = Drawn<Entity>();
             Line line = (Line)entities[0];
