@@ -375,12 +375,11 @@ namespace TortaFen.CADEntity
         {
             try
             {
-                // The style parameter is never applied here, so the text uses the database's
-                // current text style.
                 DBText texts = new DBText
                 {
                     Position = position,
                     TextString = textString,
+                    TextStyleId = style,
                     Height = height,
                     Oblique = oblique,
                     Rotation = rotation
@@ -442,11 +441,11 @@ namespace TortaFen.CADEntity
         {
             try
             {
-                // The style parameter is never applied here either.
                 MText mt = new MText
                 {
                     Location = location,
                     Contents = textString,
+                    TextStyleId = style,
                     Attachment = attachmentPoint,
                     TextHeight = height,
                     Width = width
@@ -644,8 +643,9 @@ namespace TortaFen.CADEntity
                 Database Db = HostApplicationServices.WorkingDatabase;
                 Entity Entity;
                 DBObjectCollection ColEntity = new DBObjectCollection();
+                DBObjectCollection retColl;
                 // The transaction is never committed, so it aborts on dispose. The entities are
-                // only read as curve input.
+                // only read as curve input, so the regions are made while it still holds them open.
                 using (Transaction trans = Db.TransactionManager.StartTransaction())
                 {
                     for (int i = 0; i < ids.Count; i++)
@@ -653,11 +653,9 @@ namespace TortaFen.CADEntity
                         Entity = (Entity)trans.GetObject(ids[i], OpenMode.ForWrite);
                         ColEntity.Add(Entity);
                     }
+                    retColl = Autodesk.AutoCAD.DatabaseServices.Region.CreateFromCurves(ColEntity);
                 }
 
-                // CreateFromCurves runs after the transaction has ended. The entity objects are
-                // still used here.
-                DBObjectCollection retColl = Autodesk.AutoCAD.DatabaseServices.Region.CreateFromCurves(ColEntity);
                 ObjectIdCollection ObjIdCol = new ObjectIdCollection();
 
                 //循环将面域集合的边界添加到基础数据库中
@@ -939,11 +937,11 @@ namespace TortaFen.CADEntity
                 }
                 catch
                 {
-
+                    // A failed operation ends the transaction without Commit, so nothing it
+                    // changed is kept, and the caller gets the exception.
+                    throw;
                 }
-                // Commit runs even after a swallowed exception. Changes made before the exception,
-                // such as a completed boolean, are kept. Mixed types match neither branch and
-                // nothing changes.
+                // Mixed types match neither branch and nothing changes.
                 trans.Commit();
             }
         }

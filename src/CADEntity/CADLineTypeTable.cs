@@ -147,8 +147,8 @@ namespace TortaFen.CADEntity
 
                     ltrec.Name = LtName;
                     ltrec.AsciiDescription = "排水流向";
-                    // Example: a 4-character label gives 2.2 + 0.34 = 2.54.
-                    ltrec.PatternLength = (2.2 + 0.085 * LineTypeText.Length);
+                    // The sum of the absolute dash lengths: a 4-character label gives 2.1 + 0.32 = 2.42.
+                    ltrec.PatternLength = (2.1 + 0.08 * LineTypeText.Length);
                     ltrec.NumDashes = 4;
                     ltrec.SetDashLengthAt(0, 1.6);
                     ltrec.SetShapeStyleAt(1, CADTextStyle.CreateTextStyle("LinePsTypeFont", "txt.shx", "hzdx.shx"));
@@ -228,7 +228,7 @@ namespace TortaFen.CADEntity
                     // The description string is only the preview text shown in the line type list;
                     // it does not affect drawing.
                     ltrec.AsciiDescription = "________ " + LineTypeText + " ________ " + LineTypeText + " ________ " + LineTypeText + " ________";
-                    ltrec.PatternLength = (2.2 + 0.085 * LineTypeText.Length);
+                    ltrec.PatternLength = (2.2 + 0.08 * LineTypeText.Length);
                     ltrec.NumDashes = 3;
                     ltrec.SetDashLengthAt(0, 2);
                     ltrec.SetDashLengthAt(1, -0.2);
@@ -298,8 +298,8 @@ namespace TortaFen.CADEntity
                         LinetypeTableRecord ltrec = new LinetypeTableRecord();
                         ltrec.Name = LtName;
                         ltrec.AsciiDescription = "---- " + LineTypeText + " ---- " + LineTypeText + " ---- " + LineTypeText + " ----";
-                        // Example: 3 characters give 2.25 + 0.255 = 2.505.
-                        ltrec.PatternLength = (2.25 + 0.085 * LineTypeText.Length);
+                        // The sum of the absolute dash lengths: 3 characters give 2.33 + 0.24 = 2.57.
+                        ltrec.PatternLength = (2.33 + 0.08 * LineTypeText.Length);
                         ltrec.NumDashes = 7;
                         ltrec.SetDashLengthAt(0, 0.5);
                         ltrec.SetDashLengthAt(1, -0.25);

@@ -60,6 +60,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public string Contents { get; set; }
         public double TextHeight { get; set; }
         public double Width { get; set; }
+        public ObjectId TextStyleId { get; set; }
         public AttachmentPoint Attachment { get; set; }
     }
 

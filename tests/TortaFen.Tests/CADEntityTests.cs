@@ -1,6 +1,7 @@
 using System.Linq;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using TortaFen.CADEntity;
 using TortaFen.CADEntity.CADBlock.CreateBlock;
 using Xunit;
@@ -41,6 +42,8 @@ namespace TortaFen.Tests
             Assert.Equal(styleId, CADTextStyle.CreateTextStyle("GXZJ", "simsun.ttf"));
             TextStyleTableRecord style = Open<TextStyleTableRecord>(styleId);
             Assert.Equal("hztxt.shx", style.BigFontFileName);
+            Assert.Equal(styleId, Open<DBText>(CADEntity.CADEntity.ValnoniaCreateText(Point3d.Origin, "JS1", styleId, 0.5, 0, 0)).TextStyleId);
+            Assert.Equal(styleId, Open<MText>(CADEntity.CADEntity.ValnoniaCreateMText(Point3d.Origin, "JS1", styleId, AttachmentPoint.MiddleCenter, 0.5, 10)).TextStyleId);
 
             ObjectId drainId = CADLineTypeTable.CreateDrainLineType();
             Assert.Equal(drainId, CADLineTypeTable.CreateDrainLineType());

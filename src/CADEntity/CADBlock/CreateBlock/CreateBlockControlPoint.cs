@@ -140,7 +140,7 @@ namespace TortaFen.CADEntity.CADBlock.CreateBlock
                 // long and outward from the side.
                 Line ZFLine = new Line(new Point3d(-0.4974, 1.4660, 0.0), new Point3d(-0.4974, 0.8660, 0.0));
                 Line ZFLine1 = new Line(new Point3d(0.4782, 1.4660, 0.0), new Point3d(0.4782, 0.8660, 0.0));
-                Line ZFLine2 = new Line(new Point3d(1.5182, -0.3022, 0.0), new Point3d(0.9986, 0.0022, 0.0));
+                Line ZFLine2 = new Line(new Point3d(1.5182, -0.3022, 0.0), new Point3d(0.9986, -0.0022, 0.0));
                 Line ZFLine3 = new Line(new Point3d(1.0304, -1.1472, 0.0), new Point3d(0.5108, -0.8472, 0.0));
                 Line ZFLine4 = new Line(new Point3d(-1.0304, -1.1472, 0.0), new Point3d(-0.5108, -0.8472, 0.0));
                 Line ZFLine5 = new Line(new Point3d(-1.5182, -0.3022, 0.0), new Point3d(-0.9986, -0.0022, 0.0));
