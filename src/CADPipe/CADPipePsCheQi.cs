@@ -312,10 +312,10 @@ namespace TortaFen.CADPipe
                                 // invert, or when the first and last pipes have equal inverts to 2
                                 // decimals. The seam gap is 2π minus the span of the keys. It is
                                 // halved, or quartered when the span exceeds π.
-                                if (Math.Round(bedH_W, 2) == Math.Round(notH, 2) || Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1]].NoteH, 2) == Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[0]].NoteH, 2))
+                                if (emAngleEntPipeline.Count > 0 && (Math.Round(bedH_W, 2) == Math.Round(notH, 2) || Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1]].NoteH, 2) == Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[0]].NoteH, 2)))
                                 {
-                                    // This indexes the first and last keys, so at least one
-                                    // connected Line is assumed.
+                                    // This indexes the first and last keys, so a well reached
+                                    // only by polylines (no key) skips it.
                                     if (Math.Abs(emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1] - emAngleEntPipeline.Keys[0]) / 2 > Math.PI / 2)
                                         offsetAngle = (2 * Math.PI - Math.Abs(emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1] - emAngleEntPipeline.Keys[0])) / 4;
                                     else
@@ -720,7 +720,7 @@ namespace TortaFen.CADPipe
                             {
                                 double notH = 0.0;
                                 double offsetAngle = 0.0;
-                                if (Math.Round(bedH_W, 2) == Math.Round(notH, 2) || Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1]].NoteH, 2) == Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[0]].NoteH, 2))
+                                if (emAngleEntPipeline.Count > 0 && (Math.Round(bedH_W, 2) == Math.Round(notH, 2) || Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1]].NoteH, 2) == Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[0]].NoteH, 2)))
                                 {
                                     if (Math.Abs(emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1] - emAngleEntPipeline.Keys[0]) / 2 > Math.PI / 2)
                                         offsetAngle = (2 * Math.PI - Math.Abs(emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1] - emAngleEntPipeline.Keys[0])) / 4;
@@ -735,6 +735,8 @@ namespace TortaFen.CADPipe
                                     EntPipePline entPipeLine = emAngleEntPipeline[defAgl];
 
                                     notH = entPipeLine.NoteH;
+                                    if (entPipeLine.NoteX == null || entPipeLine.NoteY == null)
+                                        continue;
                                     Point3d ptNote = new Point3d(entPipeLine.NoteX.Value, entPipeLine.NoteY.Value, 0);
 
                                     //判断是否可以插值
@@ -1418,7 +1420,7 @@ namespace TortaFen.CADPipe
                             {
                                 double notH = 0.0;
                                 double offsetAngle = 0.0;
-                                if (Math.Round(bedH_W, 2) == Math.Round(notH, 2) || Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1]].NoteH, 2) == Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[0]].NoteH, 2))
+                                if (emAngleEntPipeline.Count > 0 && (Math.Round(bedH_W, 2) == Math.Round(notH, 2) || Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1]].NoteH, 2) == Math.Round(emAngleEntPipeline[emAngleEntPipeline.Keys[0]].NoteH, 2)))
                                 {
                                     if (Math.Abs(emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1] - emAngleEntPipeline.Keys[0]) / 2 > Math.PI / 2)
                                         offsetAngle = (2 * Math.PI - Math.Abs(emAngleEntPipeline.Keys[emAngleEntPipeline.Keys.Count - 1] - emAngleEntPipeline.Keys[0])) / 4;
@@ -1434,6 +1436,8 @@ namespace TortaFen.CADPipe
                                     EntPipePline entPipeLine = emAngleEntPipeline[defAgl];
                                     notH = entPipeLine.NoteH;
 
+                                    if (entPipeLine.NoteX == null || entPipeLine.NoteY == null)
+                                        continue;
                                     Point3d ptNote = new Point3d(entPipeLine.NoteX.Value, entPipeLine.NoteY.Value, 0);
 
                                     if (isGxd && !entPipeLine.D_S.ToUpper().Contains("X"))  // 雨水口信息不需写
@@ -2754,6 +2758,8 @@ namespace TortaFen.CADPipe
 
                                     double notH = entPipeLine.NoteH;
 
+                                    if (entPipeLine.NoteX == null || entPipeLine.NoteY == null)
+                                        continue;
                                     Point3d ptNote = new Point3d(entPipeLine.NoteX.Value, entPipeLine.NoteY.Value, 0);
 
                                     // Pipe flags are drawn only for positive inverts that have a

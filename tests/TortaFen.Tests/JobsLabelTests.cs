@@ -71,6 +71,24 @@ namespace TortaFen.Tests
             Drawn<Entity>(l => l.Where(b => b.Layer == "注记").ToList().ForEach(b => b.Erase()));
         }
 
+        /// <summary>
+        /// 管线YS1—YS2中间的雨水篦YS5：它不是这条管线的端点
+        /// </summary>
+        private static void AddGrateOnPipe(CADParameter param)
+        {
+            new DaoPipePoint().AddData(new List<EntPipePoint> { new EntPipePoint { ExpNum = "YS5", MapNum = "Y5", X = 3000, Y = 520, Z = 10.1, Feature = "直线点", Subsid = "雨水篦" } });
+        }
+
+        /// <summary>
+        /// 把管线YS1—YS2画成多段线（TLP）后删去它的直线
+        /// </summary>
+        private static void ReplaceLineByPolyline()
+        {
+            Answer("C 510,2999 530,3001", "", "0.3");
+            new CADCmdOperation().CmdReadLineCreate();
+            Drawn<Line>(l => l.Single(b => b.StartPoint.X == 500 && b.StartPoint.Y == 3000).Erase());
+        }
+
         [Fact]
         public void TCQ_TableGivesEachCrossedPipeItsTypeSizeMaterialAndHeightAtTheCrossing()
         {
@@ -89,11 +107,23 @@ namespace TortaFen.Tests
         public void CCQ_FlagsWellBottomsAndTheInvertOfEachPipeAtTheWell()
         {
             // 命令受注册检查保护：从它调用的CADPipePsCheQi起；选中YS1、YS2两口井
-            DrawSampleMap();
+            DrawSampleMap(AddGrateOnPipe);
             Answer("1", "W 495,2995 545,3005", "");
             new CADPipePsCheQi().CheQi_Ps();
-            Assert.Equal(new[] { "YS1&JD:10.20/8.60(3)", "YS1-YS2&GD:8.90(2)", "YS2&JD:10.00/8.10(3)", "YS2-YS1&GD:8.50(2)", "YS2-YS3&GD:8.40(2)", "YS2-YS4&GD:8.80(2)" }, Flags());
+            string[] flags = { "YS1&JD:10.20/8.60(3)", "YS1-YS2&GD:8.90(2)", "YS2&JD:10.00/8.10(3)", "YS2-YS1&GD:8.50(2)", "YS2-YS3&GD:8.40(2)", "YS2-YS4&GD:8.80(2)" };
+            Assert.Equal(flags, Flags());
             Assert.True(Drawn<Entity>().Where(b => App(b).Contains("&")).All(b => b.Layer == "注记"));
+            // 全部管线的扯旗（不分图层）相同；YS5上穿过的管线不以它为端点，不标
+            EraseFlags();
+            Answer("1", "W 495,2995 545,3005", "");
+            new CADPipePsCheQi().CheQi_GxAll();
+            Assert.Equal(flags, Flags());
+            // YS1、YS5只有多段线经过：YS1只标井底
+            EraseFlags();
+            ReplaceLineByPolyline();
+            Answer("1", "W 495,2995 545,3005", "");
+            new CADPipePsCheQi().CheQi_Ps();
+            Assert.Equal(new[] { "YS1&JD:10.20/8.60(3)", "YS2&JD:10.00/8.10(3)", "YS2-YS3&GD:8.40(2)", "YS2-YS4&GD:8.80(2)" }, Flags());
         }
 
         [Fact]
@@ -165,7 +195,7 @@ namespace TortaFen.Tests
         [Fact]
         public void CRC_CGX_StoreFlagPositionsAndRedrawTheFlagsThereFacingTheSameWay()
         {
-            DrawSampleMap();
+            DrawSampleMap(AddGrateOnPipe);
             // 起点旗（YS1处）、终点旗（YS3处）、井旗的折点在井的正上方
             Answer("W 495,2995 545,3005", "", "S", "520,3005");
             new CADCmdOperation().CmdPsGxCheQi_CGD();
@@ -194,7 +224,7 @@ namespace TortaFen.Tests
         [Fact]
         public void PSz_GSz_FlagWellsAutomaticallyOrAtTheStoredPosition()
         {
-            DrawSampleMap();
+            DrawSampleMap(AddGrateOnPipe);
             // 井旗之下是井上各管线的管底高程：地面高程减该端埋深
             Answer("W 535,2995 545,3005", "");
             new CADCmdOperation().cmdCheQi_Ps_SZ2();
@@ -209,6 +239,15 @@ namespace TortaFen.Tests
             Assert.Equal("540,3000 530,3006 右", Flag("YS2"));
             Assert.Equal(new[] { "YS2&JD:10.00/8.10(3)", "YS2-YS1&GD:D300/8.50(2)", "YS2-YS3&GD:D400/8.40(2)", "YS2-YS4&GD:D200/8.80(2)" }, Flags());
             Assert.All(Drawn<DBText>().Where(b => b.Layer == "注记"), b => Assert.Equal(0.7, b.Height));
+
+            // YS5上穿过的管线不以它为端点；YS1—YS2画成多段线后，YS1只有多段线经过：都不标管底
+            EraseFlags();
+            Answer("W 515,2995 525,3005", "");
+            new CADCmdOperation().cmdCheQi_Ps_SZ2();
+            ReplaceLineByPolyline();
+            Answer("W 495,2995 505,3005", "");
+            new CADCmdOperation().cmdCheQi_Ps_SZ2();
+            Assert.Equal(new[] { "YS1&JD:10.20/8.60(3)" }, Flags());
         }
 
         [Fact]
