@@ -536,7 +536,7 @@ namespace TortaFen.CADPipe
 
                 double doubleH = result.Value;
 
-                TypedValue[] tvs = new TypedValue[2];
+                TypedValue[] tvs = new TypedValue[1];
                 tvs[0] = new TypedValue((int)DxfCode.Start, "Insert");
                 SelectionFilter sf = new SelectionFilter(tvs);
                 PromptSelectionResult psr = aed.GetSelection(sf);
