@@ -1946,6 +1946,10 @@ namespace TortaFen.CADPipe
                     //添加一个组
                     Group qilieGroup = new Group(qilieTypeSub, true);
                     DBDictionary groupDict = (DBDictionary)acTrans.GetObject(db.GroupDictionaryId, OpenMode.ForWrite);
+                    // A group name already taken gets the next free number, so no earlier flag's
+                    // group is replaced.
+                    for (int n = 1; groupDict.Contains(qilieTypeSub); n++)
+                        qilieTypeSub = "GXCheQi&" + strStyleText + "&" + n.ToString();
                     groupDict.SetAt(qilieTypeSub, qilieGroup);
 
                     //加入xdata
