@@ -329,14 +329,13 @@ namespace TortaFen.CADPipe
                                                 // When the label does not match the exp or map
                                                 // number directly, a rearranged ExpNum is tried. For
                                                 // "LD", "LX" or "DM" prefixes, the third character
-                                                // is moved to the front; "LDx12" becomes "xLD12".
+                                                // is moved to the front; "LDx12" becomes "xLD12",
+                                                // and a bare "LD" has none to move and stays.
                                                 // Otherwise the first two characters are swapped;
-                                                // "AB7" becomes "BA7". ExpNum must be at least 3
-                                                // characters for the first branch, or Substring
-                                                // throws.
+                                                // "AB7" becomes "BA7".
                                                 if (strDh.Substring(0,2).ToUpper().Equals("LD")|| strDh.Substring(0, 2).ToUpper().Equals("LX")|| strDh.Substring(0, 2).ToUpper().Equals("DM"))
                                                 {
-                                                    strDh = strDh.Substring(2,1) + strDh.Substring(0,2).ToUpper() + strDh.Substring(3);
+                                                    strDh = strDh.Length > 2 ? strDh.Substring(2,1) + strDh.Substring(0,2).ToUpper() + strDh.Substring(3) : strDh;
                                                 }
                                                 else
                                                 {
@@ -632,7 +631,7 @@ namespace TortaFen.CADPipe
                                             {
                                                 if (strDh.Substring(0, 2).ToUpper().Equals("LD") || strDh.Substring(0, 2).ToUpper().Equals("LX") || strDh.Substring(0, 2).ToUpper().Equals("DM"))
                                                 {
-                                                    strDh = strDh.Substring(2, 1) + strDh.Substring(0, 2).ToUpper() + strDh.Substring(3);
+                                                    strDh = strDh.Length > 2 ? strDh.Substring(2, 1) + strDh.Substring(0, 2).ToUpper() + strDh.Substring(3) : strDh;
                                                 }
                                                 else
                                                 {

@@ -80,6 +80,14 @@ namespace TortaFen.Tests
         }
 
         /// <summary>
+        /// YS2旁的路灯点，点号只有两个字：LD
+        /// </summary>
+        private static void AddLampBesideYS2(CADParameter param)
+        {
+            new DaoPipePoint().AddData(new List<EntPipePoint> { new EntPipePoint { ExpNum = "LD", MapNum = "L", X = 3010, Y = 545, Z = 10.1, Feature = "直线点", Subsid = "" } });
+        }
+
+        /// <summary>
         /// 把管线YS1—YS2画成多段线（TLP）后删去它的直线
         /// </summary>
         private static void ReplaceLineByPolyline()
@@ -264,7 +272,8 @@ namespace TortaFen.Tests
         [Fact]
         public void TDH_MovesALabelWithALeaderFromItsPoint()
         {
-            DrawSampleMap();
+            // 附近的管点图块中有两个字的点号LD，也照样比对
+            DrawSampleMap(AddLampBesideYS2);
             Answer("W 535,2995 545,3005", "", "1");
             new CADCmdOperation().CmdLableGxDHText();
             // 点号文字被挪离了管点（没有原点坐标）：标线从同号的管点图块引出
@@ -285,7 +294,8 @@ namespace TortaFen.Tests
         [Fact]
         public void TDD_TRN_StackLabelsOnLeadersAndStoreTheLabelPositions()
         {
-            DrawSampleMap();
+            // 附近的管点图块中有两个字的点号LD，也照样比对
+            DrawSampleMap(AddLampBesideYS2);
             Answer("W 495,2995 545,3005", "", "1");
             new CADCmdOperation().CmdLableGxDHText();
             // 点号文字YS1、YS2被挪离了管点
