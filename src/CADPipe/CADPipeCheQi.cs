@@ -548,6 +548,7 @@ namespace TortaFen.CADPipe
                             ObjectId objId = distancesObjId[distance];
                             DBText text = trans.GetObject(objId, OpenMode.ForWrite) as DBText;
                             bool isYdComplete = false;
+                            vertex = new Point3d(text.Position.X, text.Position.Y, 0);
                             Point3d textOriPt = GetTextOriginPoint(text);
                             if (textOriPt.X != 0.0 && textOriPt.Y != 0)
                             {
@@ -667,8 +668,10 @@ namespace TortaFen.CADPipe
                                 po1 = new Point3d(pt3d.X, pt3d.Y + 0.1, text.Position.Z);
                                 po2 = new Point3d(pt3d.X + strWith, pt3d.Y, 0);
                             }
-                            // Unlike the single move, the justification modes are left as they
-                            // are, so only Position is set.
+                            // Left/baseline justification, so Position places the text at po1
+                            // whatever justification it had.
+                            text.HorizontalMode = TextHorizontalMode.TextLeft;
+                            text.VerticalMode = TextVerticalMode.TextBase;
                             text.Position = po1;
                             Polyline pl2 = new Polyline();
                             pl2.AddVertexAt(0, new Point2d(ptOld.X, ptOld.Y), 0, 0, 0);

@@ -300,10 +300,17 @@ namespace TortaFen.Tests
             new CADCmdOperation().CmdLableGxDHText();
             // 点号文字YS1、YS2被挪离了管点
             Drawn<DBText>(l => l.ForEach(b => b.Position = new Point3d(b.Position.X + 3, 3004, 0)));
+            // YS2先单个扯过一次（左下对齐）
+            Answer("L", "550,3010");
+            new CADCmdOperation().CmdMoveSingleGxDH();
             Answer("ALL", "", "560,3020");
             new CADCmdOperation().CmdMoveMultipleGxDH();
             // 各点号文字按与新点位的角度排成行，行距为字高加0.3；标线从各自的管点引出
             Assert.Equal(new[] { "BD|500,3000 560,3021.3 563,3021.3", "BD|540,3000 560,3020 563,3020" }, Drawn<Polyline>().Select(b => b.Layer + "|" + Vertices(b)).OrderBy(b => b));
+            // 再扯一次：各自的旧标线换成新标线
+            Answer("ALL", "", "580,3030");
+            new CADCmdOperation().CmdMoveMultipleGxDH();
+            Assert.Equal(new[] { "BD|500,3000 580,3031.3 583,3031.3", "BD|540,3000 580,3030 583,3030" }, Drawn<Polyline>().Select(b => b.Layer + "|" + Vertices(b)).OrderBy(b => b));
 
             // 文字的位置按测量坐标（X为图上Y）写入物探点号位置
             Answer("ALL", "", "");
