@@ -17,7 +17,7 @@ namespace TortaFen.CADPipe
             // The document lock is needed to write the layer table from outside a command context.
             using (Application.DocumentManager.MdiActiveDocument.LockDocument())
             {
-                var trans = db.TransactionManager.StartTransaction();
+                using var trans = db.TransactionManager.StartTransaction();
                 var tb = trans.GetObject(db.LayerTableId, OpenMode.ForWrite) as LayerTable;
                 foreach (ObjectId id in tb)
                 {
