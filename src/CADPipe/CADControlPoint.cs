@@ -97,7 +97,7 @@ namespace TortaFen.CADPipe
                         string kzdBlockName = "SZD";
                         string layerName = "水准点";
                         int layerColorIndex = 1;
-                        if (kzd.KZDName.Trim().Substring(0,1).ToUpper().Equals("I"))
+                        if (kzd.KZDName.Trim().PadRight(1).Substring(0,1).ToUpper().Equals("I"))
                         {
                             //导线点
                             if (kzd.YnMound)
@@ -107,7 +107,7 @@ namespace TortaFen.CADPipe
 
                             layerName = "导线点";
                         }
-                        else if (kzd.KZDName.Trim().Substring(0, 1).ToUpper().Equals("T") || kzd.KZDName.Trim().Substring(0, 1).ToUpper().Equals("Z"))
+                        else if (kzd.KZDName.Trim().PadRight(1).Substring(0, 1).ToUpper().Equals("T") || kzd.KZDName.Trim().PadRight(1).Substring(0, 1).ToUpper().Equals("Z"))
                         {
                             //图根
                             if (kzd.YnMound)
@@ -117,7 +117,7 @@ namespace TortaFen.CADPipe
 
                             layerName = "图根点";
                         }
-                        else if ("CDERV".Contains(kzd.KZDName.Trim().Substring(0, 1).ToUpper()))
+                        else if ("CDERV".Contains(kzd.KZDName.Trim().PadRight(1).Substring(0, 1).ToUpper()))
                         {
                             kzdBlockName = "GPS";
                             layerName = "卫星定位点";
