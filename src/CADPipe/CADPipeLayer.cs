@@ -17,31 +17,33 @@ namespace TortaFen.CADPipe
             // The document lock is needed to write the layer table from outside a command context.
             using (Application.DocumentManager.MdiActiveDocument.LockDocument())
             {
-                using var trans = db.TransactionManager.StartTransaction();
-                var tb = trans.GetObject(db.LayerTableId, OpenMode.ForWrite) as LayerTable;
-                foreach (ObjectId id in tb)
+                using (var trans = db.TransactionManager.StartTransaction())
                 {
-                    var layerTableRecord = trans.GetObject(id, OpenMode.ForWrite) as LayerTableRecord;
-                    if (layerTableRecord != null)
+                    var tb = trans.GetObject(db.LayerTableId, OpenMode.ForWrite) as LayerTable;
+                    foreach (ObjectId id in tb)
                     {
-                        // Every entry is checked, so when several prefixes match one layer, the
-                        // last matching entry in the dictionary's enumeration order sets its
-                        // colour.
-                        foreach (KeyValuePair<string, int> item in dic)
+                        var layerTableRecord = trans.GetObject(id, OpenMode.ForWrite) as LayerTableRecord;
+                        if (layerTableRecord != null)
                         {
-                            // Both sides are upper-cased before an ordinal compare, so a prefix
-                            // matches in any letter case; an empty key matches every layer.
-                            if (layerTableRecord.Name.ToUpper().StartsWith(item.Key.ToUpper(), StringComparison.Ordinal))
+                            // Every entry is checked, so when several prefixes match one layer, the
+                            // last matching entry in the dictionary's enumeration order sets its
+                            // colour.
+                            foreach (KeyValuePair<string, int> item in dic)
                             {
-                                // The int value is truncated to short and used as an ACI colour
-                                // index.
-                                layerTableRecord.Color = Color.FromColorIndex(ColorMethod.ByAci, (short)item.Value);
+                                // Both sides are upper-cased before an ordinal compare, so a prefix
+                                // matches in any letter case; an empty key matches every layer.
+                                if (layerTableRecord.Name.ToUpper().StartsWith(item.Key.ToUpper(), StringComparison.Ordinal))
+                                {
+                                    // The int value is truncated to short and used as an ACI colour
+                                    // index.
+                                    layerTableRecord.Color = Color.FromColorIndex(ColorMethod.ByAci, (short)item.Value);
+                                }
                             }
                         }
                     }
+                    trans.Commit();
+                    trans.Dispose();
                 }
-                trans.Commit();
-                trans.Dispose();
             }
             CADAppliction.SetCADFocus();
         }
