@@ -1587,7 +1587,8 @@ namespace TortaFen.CADPipe
                         foreach (ObjectId id in psr.Value.GetObjectIds())
                         {
                             Entity ent = trans.GetObject(id, OpenMode.ForWrite, false) as Entity;
-                            if (ent is Line)
+                            // A line without pipe data is left as it is.
+                            if (ent is Line && ent.ExtensionDictionary != ObjectId.Null)
                             {
                                 Line objLine = (Line)ent;
                                 // The start and end codes, coordinates, ground heights and depths
