@@ -676,10 +676,10 @@ namespace TortaFen.CADPipe
                 double lineLength = Math.Sqrt(Math.Pow(entPipePline.BenX.Value - entPipePline.EndX.Value, 2) + Math.Pow(entPipePline.BenY.Value - entPipePline.EndY.Value, 2));
 
                 // The database stores survey X as northing and Y as easting, so drawing X takes
-                // BenY and drawing Y takes BenX; the Z is the surface height. Swapping these would
-                // mirror every label across the diagonal.
-                Point3d beginpoint = new Point3d(entPipePline.BenY.Value, entPipePline.BenX.Value, entPipePline.BenSurf_H.Value);
-                Point3d endpoint = new Point3d(entPipePline.EndY.Value, entPipePline.EndX.Value, entPipePline.EndSurf_H.Value);
+                // BenY and drawing Y takes BenX; the Z is the surface height, or 0 when it is
+                // missing. Swapping these would mirror every label across the diagonal.
+                Point3d beginpoint = new Point3d(entPipePline.BenY.Value, entPipePline.BenX.Value, entPipePline.BenSurf_H ?? 0);
+                Point3d endpoint = new Point3d(entPipePline.EndY.Value, entPipePline.EndX.Value, entPipePline.EndSurf_H ?? 0);
                 double degreeAngle = CADFunction.GetLineAngleJust(beginpoint, endpoint);
 
                 //创建文字图层
@@ -807,8 +807,8 @@ namespace TortaFen.CADPipe
                 //获得线段长度
                 double lineLength = Math.Sqrt(Math.Pow(entPipePline.BenX.Value - entPipePline.EndX.Value, 2) + Math.Pow(entPipePline.BenY.Value - entPipePline.EndY.Value, 2));
 
-                Point3d beginpoint = new Point3d(entPipePline.BenY.Value, entPipePline.BenX.Value, entPipePline.BenSurf_H.Value);
-                Point3d endpoint = new Point3d(entPipePline.EndY.Value, entPipePline.EndX.Value, entPipePline.EndSurf_H.Value);
+                Point3d beginpoint = new Point3d(entPipePline.BenY.Value, entPipePline.BenX.Value, entPipePline.BenSurf_H ?? 0);
+                Point3d endpoint = new Point3d(entPipePline.EndY.Value, entPipePline.EndX.Value, entPipePline.EndSurf_H ?? 0);
 
                 
                 double degreeAngle = CADFunction.GetLineAngleJust(beginpoint, endpoint);
@@ -822,14 +822,14 @@ namespace TortaFen.CADPipe
 
                 //探井标高
                 string strBenDepth = "";
-                if (entPipePline.BenDepth != null)
+                if (entPipePline.BenSurf_H != null && entPipePline.BenDepth != null)
                 {
                     // Elevation is surface height minus depth; for surface 12.50 and depth 1.80
                     // the label is 10.70.
                     strBenDepth = (entPipePline.BenSurf_H.Value-entPipePline.BenDepth.Value).ToString("F2");
                 }
                 string strEndDepth = "";
-                if (entPipePline.EndDepth != null)
+                if (entPipePline.EndSurf_H != null && entPipePline.EndDepth != null)
                 {
                     strEndDepth = (entPipePline.EndSurf_H.Value - entPipePline.EndDepth.Value).ToString("0.00");
                 }

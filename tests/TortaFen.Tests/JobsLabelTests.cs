@@ -349,6 +349,17 @@ namespace TortaFen.Tests
             Assert.Equal("YSZj|砼 Φ300@(520,3000.25,10.1); YSMs|1.30@(501,3000,10.2); YSMs|1.50@(539,3000,10); YSGd|8.90@(501,3000,10.2); YSGd|8.50@(539,3000,10); "
                 + "YSLEN|YS L:40.00M@(520,3000.25,10.1)", string.Join("; ", Drawn<DBText>().Select(b => b.Layer + "|" + b.TextString + "@" + (b.HorizontalMode == TextHorizontalMode.TextLeft && b.VerticalMode == TextVerticalMode.TextBase ? b.Position : b.AlignmentPoint))));
             Assert.Equal("YSZj@(520,3000,0)", string.Join("; ", Drawn<BlockReference>().Where(b => b.Name == "SLX").Select(b => b.Layer + "@" + b.Position)));
+
+            // 没有地面高程的管段：埋深照标，管底高程空着
+            new CADPipePline().DrawPline(new List<EntPipePline> { new EntPipePline { BenExpNum = "YS8", EndExpNum = "YS9", BenX = 3100, BenY = 500, EndX = 3100, EndY = 540, BenDepth = 1.1, EndDepth = 1.2 } }, CADAppliction.Param);
+            int count = Drawn<DBText>().Count;
+            foreach (Action command in new Action[] { new CADCmdOperation().CmdLableGxMsText, new CADCmdOperation().CmdLableGxGdText })
+            {
+                Answer("W 495,3095 545,3105", "", "1");
+                command();
+            }
+            Assert.Equal("YSMs|1.10@(501,3100,0); YSMs|1.20@(539,3100,0); YSGd|@(501,3100,0); YSGd|@(539,3100,0)",
+                string.Join("; ", Drawn<DBText>().Skip(count).Select(b => b.Layer + "|" + b.TextString + "@" + b.AlignmentPoint)));
         }
 
         [Fact]
