@@ -938,8 +938,10 @@ namespace TortaFen.CADPipe
 
                                 BlockReference originalBlock = (BlockReference)tr.GetObject(objFrom, OpenMode.ForWrite, false);
 
-                                // param is dereferenced here, so ModifyPoint needs a non-null
-                                // param despite the default.
+                                if (param == null)
+                                {
+                                    param = new CADParameter();
+                                }
                                 ObjectId pipeTextStyleId = CADTextStyle.CreateTextStyle("PipeTextStyle", param.TextFontFileName, param.TextBigFontFileName);
                                 ObjectId gxTextStyleId = CADTextStyle.GxTextStyleId();//管线注记的附加数据的文字样式
                                 double douDHTextHeight = 1;// 标准中的管点点号字高

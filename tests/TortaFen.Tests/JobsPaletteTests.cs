@@ -197,6 +197,11 @@ namespace TortaFen.Tests
             Assert.Equal(("", "YSPoint 540,3040"), (PointAt("YS4"), PointAt("YS6")));
             Assert.Equal(("", "YSLine 540,3040 540,3000"), (LineAt("YS4", "YS2"), LineAt("YS6", "YS2")));
             Assert.Equal(5, DrawnLines().Count);
+
+            // 不给参数时按默认参数重画
+            form.X = 3045;
+            CADAppliction.PointObjectId = cadPoint.ModifyPoint(CADAppliction.PointObjectId, form);
+            Assert.Equal("YSPoint 540,3045", PointAt("YS6"));
         }
 
         [Fact]
