@@ -644,10 +644,10 @@ namespace TortaFen.CADPipe
 
                         bool chkReverse = true;
                         double douPipeAngle = objPipeLine.Angle;//管段角度
-                        // chkReverse is false for angles in (π/2, π) or (3π/4, 2π); it feeds the
-                        // line type cache keys and the text direction passed to the line type
-                        // builders.
-                        if ((Math.PI / 2 < douPipeAngle && douPipeAngle < Math.PI) || ((Math.PI * 3 / 4) < douPipeAngle && douPipeAngle < (Math.PI * 2)))
+                        // chkReverse is false for angles in (π/2, 3π/2], the left-pointing half,
+                        // so the line type text is turned to read upright; it feeds the line type
+                        // cache keys and the text direction passed to the line type builders.
+                        if ((Math.PI / 2 < douPipeAngle && douPipeAngle < Math.PI) || (Math.PI <= douPipeAngle && douPipeAngle <= (Math.PI * 3 / 2)))
                         {
                             chkReverse = false;
                         }
