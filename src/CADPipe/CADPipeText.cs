@@ -1269,9 +1269,7 @@ namespace TortaFen.CADPipe
                         foreach (ObjectId objId in acSSPrompt.Value.GetObjectIds())
                         {
 
-                            // The text is opened for write though only read here; this needs the
-                            // layer to be unlocked or GetObject fails for the whole command.
-                            Entity tmpE = trans.GetObject(objId, OpenMode.ForWrite) as Entity;
+                            Entity tmpE = trans.GetObject(objId, OpenMode.ForRead) as Entity;
 
                             if (tmpE is DBText)
                             {
