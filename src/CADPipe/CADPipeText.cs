@@ -1399,33 +1399,28 @@ namespace TortaFen.CADPipe
                                 {
                                     //成功获取到文字对象
                                     DBText tmp_text = (DBText)tmpE;
-                                    // Only rotated texts are treated as segment notes here; texts
-                                    // at zero rotation are skipped and never enter the dictionary.
-                                    if (tmp_text.Rotation != 0.0)
+                                    DBDictionary dict = (DBDictionary)trans.GetObject(tmp_text.ExtensionDictionary, OpenMode.ForRead, false);
+
+                                    Xrecord record = (Xrecord)trans.GetObject(dict.GetAt(ComApplication.SerchKeyString), OpenMode.ForRead, false);
+
+
+                                    ResultBuffer buffer = record.Data;
+
+
+                                    string tmp_strLayerName = buffer.AsArray()[0].Value.ToString();
+
+                                    string tmp_strSerchKeyString = buffer.AsArray()[1].Value.ToString();
+
+
+                                    // The key is built from the two stored Xrecord values
+                                    // joined by "-", and must equal BenExpNum + "-" +
+                                    // EndExpNum of a segment for the note to match. Only the
+                                    // first text with a given key is kept; later duplicates
+                                    // are ignored.
+                                    string key = tmp_strLayerName + "-" + tmp_strSerchKeyString;
+                                    if (!dicNote.ContainsKey(key))
                                     {
-                                        DBDictionary dict = (DBDictionary)trans.GetObject(tmp_text.ExtensionDictionary, OpenMode.ForRead, false);
-
-                                        Xrecord record = (Xrecord)trans.GetObject(dict.GetAt(ComApplication.SerchKeyString), OpenMode.ForRead, false);
-
-
-                                        ResultBuffer buffer = record.Data;
-
-
-                                        string tmp_strLayerName = buffer.AsArray()[0].Value.ToString();
-
-                                        string tmp_strSerchKeyString = buffer.AsArray()[1].Value.ToString();
-
-
-                                        // The key is built from the two stored Xrecord values
-                                        // joined by "-", and must equal BenExpNum + "-" +
-                                        // EndExpNum of a segment for the note to match. Only the
-                                        // first text with a given key is kept; later duplicates
-                                        // are ignored.
-                                        string key = tmp_strLayerName + "-" + tmp_strSerchKeyString;
-                                        if (!dicNote.ContainsKey(key))
-                                        {
-                                            dicNote.Add(key, tmp_text.AlignmentPoint);
-                                        }
+                                        dicNote.Add(key, tmp_text.AlignmentPoint);
                                     }
                                     
                                 }
