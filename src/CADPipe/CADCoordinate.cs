@@ -161,6 +161,10 @@ namespace TortaFen.CADPipe
             {
                 double douNumberHeight = 0;             //数字注字高
                 PromptDoubleResult pdr = edt.GetDouble("请输入字高");
+                if (pdr.Status != PromptStatus.OK)
+                {
+                    return;
+                }
                 douNumberHeight = pdr.Value;
 
                 // With a text height of 2, the text is indented by 1 and the gap between rows is
