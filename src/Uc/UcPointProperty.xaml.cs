@@ -597,9 +597,6 @@ namespace TortaFen.Uc
             catch(Exception ee)
             {
                 WPF.WPFApplication.ShowMessageBox("获取坐标发生错误：" + ee.Message);
-                // The error is shown and then thrown again, so it still reaches the caller of the
-                // handler.
-                throw;
             }
         }
         /// <summary>
@@ -621,7 +618,6 @@ namespace TortaFen.Uc
             catch (Exception ee)
             {
                 WPF.WPFApplication.ShowMessageBox("获取坐标发生错误：" + ee.Message);
-                throw;
             }
         }
         /// <summary>
@@ -640,7 +636,6 @@ namespace TortaFen.Uc
             catch (Exception ee)
             {
                 WPF.WPFApplication.ShowMessageBox("获取高程发生错误：" + ee.Message);
-                throw;
             }
         }
         /// <summary>
