@@ -37,18 +37,16 @@ namespace TortaFen.Win
                 PathString = OpenDialog.FileName;
                 gridCoordinates.ItemsSource = null;
                 List<Com.Entity.EntCoordinate> EntList = new List<Com.Entity.EntCoordinate>();
-                // The extension is matched anywhere in the upper-cased path, not only at the end,
-                // so a folder or file name containing "TXT", "DAT", "XLS" or "MDB" decides the
-                // reader. "XLSX" is tested inside the "XLS" branch because "XLS" is also a
-                // substring of it.
-                if (PathString.ToUpper().IndexOf("DAT") > 0 || PathString.ToUpper().IndexOf("TXT") > 0)         //记事本
+                // The reader is chosen by the file's extension, so a folder or file name
+                // containing "TXT", "DAT", "XLS" or "MDB" does not decide it.
+                if (PathString.ToUpper().EndsWith(".DAT") || PathString.ToUpper().EndsWith(".TXT"))         //记事本
                 {
                     EntList = GetCoordinateData_Txt();
                 }
                 else
-                    if (PathString.ToUpper().IndexOf("XLS") > 0)  //Excel
+                    if (PathString.ToUpper().EndsWith(".XLS") || PathString.ToUpper().EndsWith(".XLSX"))  //Excel
                     {
-                        if (PathString.ToUpper().IndexOf("XLSX") > 0)    //xlsx
+                        if (PathString.ToUpper().EndsWith(".XLSX"))    //xlsx
                         {
                             EntList = GetCoordinateData_XlSX();
                         }
@@ -58,7 +56,7 @@ namespace TortaFen.Win
                         }
                     }
                     else
-                        if (PathString.ToUpper().IndexOf("MDB") > 0)  //mdb数据库
+                        if (PathString.ToUpper().EndsWith(".MDB"))  //mdb数据库
                         {
                             EntList = GetCoordinateData_Mdb();
                         }
@@ -182,6 +180,11 @@ namespace TortaFen.Win
                             }
                         }
                         catch (NullReferenceException)
+                        {
+                        }
+                        // A line without a separator or without the height field is skipped, and
+                        // the lines after it are still read.
+                        catch (ArgumentOutOfRangeException)
                         {
                         }
                         
@@ -407,7 +410,7 @@ namespace TortaFen.Win
                     }
                 }
             }
-            catch (SqliteException ex)
+            catch (Exception ex)
             {
                 System.Windows.MessageBox.Show("获取Mdb数据库的Coordinate发生错误: " + ex.Message);
             }
