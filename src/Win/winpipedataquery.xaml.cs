@@ -155,13 +155,19 @@ namespace TortaFen.Win
             }
         }
         /// <summary>
-        /// Returns the named control inside a template cell. GetCellContent gives null for rows the
-        /// grid has not generated (virtualised or scrolled away), and the cast gives null for
-        /// non-template columns, which throws on CellTemplate.
+        /// Returns the named control inside a template cell. A row the grid has not generated
+        /// (virtualised or scrolled away) is brought into view first, so GetCellContent finds its
+        /// cell; the cast gives null for non-template columns, which throws on CellTemplate.
         /// </summary>
         public object FindName(System.Windows.Controls.DataGrid myDataGrid, int columnIndex, int rowIndex, string controlName)
         {
             System.Windows.FrameworkElement element1 = myDataGrid.Columns[columnIndex].GetCellContent(myDataGrid.Items[rowIndex]);
+            if (element1 == null)
+            {
+                myDataGrid.ScrollIntoView(myDataGrid.Items[rowIndex]);
+                myDataGrid.UpdateLayout();
+                element1 = myDataGrid.Columns[columnIndex].GetCellContent(myDataGrid.Items[rowIndex]);
+            }
             System.Windows.Controls.DataGridTemplateColumn temColumn1 = myDataGrid.Columns[columnIndex] as System.Windows.Controls.DataGridTemplateColumn;
             return temColumn1.CellTemplate.FindName(controlName, element1);
         }
@@ -365,8 +371,8 @@ namespace TortaFen.Win
         }
 
         /// <summary>
-        /// Only the point-number column is saved. j counts rows with Id &gt; 0 only, so if any
-        /// earlier row has Id &lt;= 0, the grid row read no longer matches ss.
+        /// Only the point-number column is saved. j counts every row, so the grid row read is the
+        /// one that shows ss even when an earlier row has Id &lt;= 0.
         /// </summary>
         private void btnPointModify_Click(object sender, RoutedEventArgs e)
         {
@@ -380,7 +386,7 @@ namespace TortaFen.Win
                 {
                     if(ss.Id > 0)
                     {
-                        var cellTextbox1 = this.FindName(dgPoint, 1, j++, "txtDgExpNum") as System.Windows.Controls.TextBox;
+                        var cellTextbox1 = this.FindName(dgPoint, 1, j, "txtDgExpNum") as System.Windows.Controls.TextBox;
                         if (cellTextbox1 != null)
                         {
                             // Return values are summed; a total of 0 means nothing changed, so no
@@ -388,6 +394,7 @@ namespace TortaFen.Win
                             iCount += TheDaoPipePoint.ModifyExpNum(cellTextbox1.Text.Trim(), ss.Id);
                         }
                     }
+                    j++;
                 }
                 if(iCount > 0)
                 {
@@ -410,17 +417,24 @@ namespace TortaFen.Win
                 {
                     DaoFactory.DaoPipe.DaoPipePoint TheDaoPipePoint = new DaoFactory.DaoPipe.DaoPipePoint();
                     List<Com.Entity.Pipe.EntPipePoint> theList = this.dgPoint.ItemsSource as List<Com.Entity.Pipe.EntPipePoint>;
-                    // DeleteData's result is ignored, so the success message always appears once
-                    // the user confirms, even when no row is checked.
+                    // As with segments, the success message and the reload come only when at
+                    // least one checked row was deleted.
+                    Boolean isDel = false;
                     foreach (var ss in theList)
                     {
                         if (ss.YesOrNo && ss.Id > 0)
                         {
-                            TheDaoPipePoint.DeleteData(ss);
+                            if (TheDaoPipePoint.DeleteData(ss))
+                            {
+                                isDel = true;
+                            }
                         }
                     }
-                    WPF.WPFApplication.ShowMessageBox("管点数据删除成功！");
-                    FindExpNumAboutData(FindExpNum);
+                    if (isDel)
+                    {
+                        WPF.WPFApplication.ShowMessageBox("管点数据删除成功！");
+                        FindExpNumAboutData(FindExpNum);
+                    }
                 }
             }
             catch (System.Exception ex)
