@@ -117,12 +117,13 @@ namespace TortaFen.Win
                     saveFileDialog.Filter = "Excel文件(*.xls)|*.xls";
                     saveFileDialog.Title = "导出管线点成果表";
                     saveFileDialog.FileName = "";
-                    // If the dialog is cancelled, savePath keeps the default folder value and the
-                    // export still runs with it.
+                    // If the dialog is cancelled, nothing is exported.
                     if (saveFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                     {
                         savePath = saveFileDialog.FileName;
                     }
+                    else
+                        return;
                     ExportExcel.ExportWorkload(itemsWorkLoad, savePath);
                     WPFApplication.ShowMessageBox("导出完毕！请到" + savePath + ",查看！");
                 }
@@ -141,18 +142,24 @@ namespace TortaFen.Win
             List<EntPipePoint> allPipePoints = new List<EntPipePoint>();
             List<EntPipePline> allPipeplines = new List<EntPipePline>();
             // When selecting only part of the drawing, the window is hidden so the user can pick
-            // entities in AutoCAD, then shown again afterwards.
+            // entities in AutoCAD, then shown again afterwards, also when the statistics fail.
             if(robSelectPart.IsChecked.Value)
                 this.Hide();
-            // The two lists are filled in place by the call; the last argument chooses a user
-            // selection instead of the whole drawing.
-            new CADPipePointAndPline().GetPointsAndPlines(allPipePoints, allPipeplines, robSelectPart.IsChecked.Value);
-            if (robAllStat.IsChecked.Value)
-                LoadStat_All(allPipePoints, allPipeplines);
-            else
-                LoadStat_Group(allPipePoints, allPipeplines);
-            if (robSelectPart.IsChecked.Value)
-                this.Show();
+            try
+            {
+                // The two lists are filled in place by the call; the last argument chooses a user
+                // selection instead of the whole drawing.
+                new CADPipePointAndPline().GetPointsAndPlines(allPipePoints, allPipeplines, robSelectPart.IsChecked.Value);
+                if (robAllStat.IsChecked.Value)
+                    LoadStat_All(allPipePoints, allPipeplines);
+                else
+                    LoadStat_Group(allPipePoints, allPipeplines);
+            }
+            finally
+            {
+                if (robSelectPart.IsChecked.Value)
+                    this.Show();
+            }
         }
 
 
@@ -363,14 +370,16 @@ namespace TortaFen.Win
                     int intSumMSGxPoint1 = 0;
                     int intSumYBGxPoint1 = 0;
                     double intSumLineLenght1 = 0.000;
-                    // The length and count dictionaries are replaced for each group, so every
-                    // group's rows show only that group's segments.
+                    // The length, count and point dictionaries are replaced for each group, so
+                    // every group's rows show only that group's segments and points.
                     dicPipeLenght = new Dictionary<string, double>();
                     dicPipeNum = new Dictionary<string, int>();
+                    dicTruePoint = new Dictionary<string, int>();
+                    dicFalsePoint = new Dictionary<string, int>();
                     //管线段统计
                     int intLineNum = 0;
                     // A group that has points but no segments keeps a line count of 0 and calls no
-                    // segment statistics.
+                    // segment statistics; one with segments but no points keeps no point counts.
                     if (dicPlines.ContainsKey(groupNumString))
                         intLineNum = GxLineStat(dicPlines[groupNumString], true);
                     //管线点统计
