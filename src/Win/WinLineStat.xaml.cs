@@ -50,11 +50,11 @@ namespace TortaFen.Win
                 string s = string.Empty;
                 foreach (var x in elMultiLine)
                 {
-                    // The first group is written without its length and every later group with it.
-                    // So with a single type selected, no length appears.
+                    // Every group is written with its count and length; only the separator differs
+                    // for the first one.
                     if (string.IsNullOrEmpty(s))
                     {
-                        s = x.Key.ObjectName + "[" + x.SumNumber.ToString() + "]";
+                        s = x.Key.ObjectName + "[" + x.SumNumber.ToString() + "，" + x.SumLenght.ToString("0.00") + "kM]";
                     }
                     else
                     {
@@ -267,10 +267,10 @@ namespace TortaFen.Win
                 // The working database is assumed to be the active document's database, since the
                 // ids from the editor are opened through it.
                 Database db = Autodesk.AutoCAD.DatabaseServices.HostApplicationServices.WorkingDatabase;
-                // The "*line" wildcard also matches other type names ending in "line", not only
-                // LWPOLYLINE. Such entities are still added below with colour and layer set, but
-                // with no object name, zero length and zero area, since no branch matches them.
-                TypedValue[] values = new TypedValue[] { new TypedValue((int)DxfCode.Start, "Circle,Arc,Line,*line") };
+                // Only the four types handled below are selected; LWPOLYLINE is the Polyline
+                // entity, so splines, multilines, construction lines and old-style polylines are
+                // left out.
+                TypedValue[] values = new TypedValue[] { new TypedValue((int)DxfCode.Start, "Circle,Arc,Line,LWPOLYLINE") };
                 SelectionFilter filter = new SelectionFilter(values);
                 PromptSelectionResult psr = ed.GetSelection(filter);
                 if (psr.Status == PromptStatus.OK)
