@@ -246,13 +246,13 @@ namespace TortaFen.Uc
                         return;
 
                     // The update is keyed by the previous start and end numbers plus the id, so it
-                    // can find the row even when the user renamed the points. The baseline moves
-                    // to the new numbers whether or not the update succeeded.
+                    // can find the row even when the user renamed the points. Only a successful
+                    // update moves the baseline to the new numbers.
                     bool bl = this.daoPipePline.ModifyData(entPipePline, strBenExpNum, strEndExpNum, this.logPlineId);
-                    this.strBenExpNum = entPipePline.BenExpNum;
-                    this.strEndExpNum = entPipePline.EndExpNum;
                     if (bl)
                     {
+                        this.strBenExpNum = entPipePline.BenExpNum;
+                        this.strEndExpNum = entPipePline.EndExpNum;
                         // The old drawing object is erased and a new one drawn from the edited
                         // data, rather than being modified in place.
                         cadPipePline.DeletePline(CADAppliction.PlineObjectId);
@@ -502,8 +502,8 @@ namespace TortaFen.Uc
             entPipePline.State = cobState.Text;
             entPipePline.PressureOrVoltage = cobPressureOrVoltage.Text;
 
-            // Belong is set again from txtOwner further down, so the project group's owner box is
-            // the value that is kept.
+            // The owner combo's value is kept; the project group's owner box is used only when
+            // the combo is empty.
             entPipePline.Belong = cobOwner.Text;
             entPipePline.Explain = txtNoteText.Text;
             entPipePline.Remark = cobPlineRemark.Text;
@@ -523,7 +523,8 @@ namespace TortaFen.Uc
             entPipePline.ProjectNo = txtProjectNo.Text;
             entPipePline.ProjectName = txtProjectName.Text;
             entPipePline.Division = txtDivision.Text;
-            entPipePline.Belong = txtOwner.Text;
+            if (string.IsNullOrEmpty(entPipePline.Belong))
+                entPipePline.Belong = txtOwner.Text;
             entPipePline.SurveyDate = txtSurveyDate.SelectedDate;
             entPipePline.SurveyUnit = txtSurveyUnit.Text;
             // The id is read back from the read-only id box, so a cleared panel yields whatever
@@ -602,12 +603,12 @@ namespace TortaFen.Uc
                 double dblPipeLength = Math.Sqrt(Math.Pow(dblBenX.Value - dblEndX.Value, 2) + Math.Pow(dblBenY.Value - dblEndY.Value, 2));
                 txtPipeLength.Text = dblPipeLength.ToString("0.00");
                 txtPipelineLength.Text = dblPipeLength.ToString("0.00");
-                if (dblBenSurfH.HasValue && dblBenDepth.HasValue && dblEndSurfH.HasValue && dblEndDepth.HasValue)
+                if (dblBenSurfH.HasValue && dblBenDepth.HasValue && dblEndSurfH.HasValue && dblEndDepth.HasValue && dblPipeLength > 0)
                 {
                     double dblHeightDifference = dblBenSurfH.Value - dblBenDepth.Value - (dblEndSurfH.Value - dblEndDepth.Value);
                     // Slope is the pipe height difference over the plan length, rounded to 4
                     // places, e.g. 0.5 / 50 = 0.0100. A positive value means the start lies
-                    // higher.
+                    // higher; a zero plan length leaves it blank.
                     txtPipelineSlope.Text = Math.Round(dblHeightDifference / dblPipeLength,4).ToString("0.0000");
                 }
                 else

@@ -35,6 +35,7 @@ namespace TortaFen.Win
                 // cancelling leaves the list unchanged.
                 foreach(string fileName in thisDialog.FileNames)
                     this.listDataFiles.Items.Add(fileName);            
+                this.txtDataFilesNum.Text = this.listDataFiles.Items.Count.ToString();
             }
         }
 
@@ -44,6 +45,7 @@ namespace TortaFen.Win
             // removed.
             if (this.listDataFiles.SelectedIndex >= 0)
                 this.listDataFiles.Items.RemoveAt(this.listDataFiles.SelectedIndex);
+            this.txtDataFilesNum.Text = this.listDataFiles.Items.Count.ToString();
         }
 
         private void btnCoalition_Click(object sender, RoutedEventArgs e)
