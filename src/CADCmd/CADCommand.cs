@@ -21,6 +21,11 @@ namespace TortaFen.CADCmd
         public static int PaneCollectionIndex = 19;
 
         /// <summary>
+        /// 系统菜单面板（SSM命令首次创建）
+        /// </summary>
+        private static PaletteSet paletteSetSystemMenu;
+
+        /// <summary>
         /// 显示系统菜单
         /// </summary>
         [CommandMethod("SSM")]
@@ -28,11 +33,17 @@ namespace TortaFen.CADCmd
         {
             try
             {
-                PaletteSet ps = new PaletteSet("wellevik●管线数据处理软件");
-                // The size is set before the palette is shown and again after, in the order the
-                // shown code uses.
-                ps.Size = new System.Drawing.Size(250, 1000);
-                ps.AddVisual("软件菜单", new UcSystemMenu());
+                // The menu palette is created once and kept, so repeated commands show the same
+                // palette rather than adding another.
+                PaletteSet ps = paletteSetSystemMenu;
+                if (ps == null)
+                {
+                    ps = paletteSetSystemMenu = new PaletteSet("wellevik●管线数据处理软件");
+                    // The size is set before the palette is shown and again after, in the order the
+                    // shown code uses.
+                    ps.Size = new System.Drawing.Size(250, 1000);
+                    ps.AddVisual("软件菜单", new UcSystemMenu());
+                }
                 ps.Visible = true;
                 ps.Size = new System.Drawing.Size(250, 1000);
                 ps.Dock = DockSides.Left;
@@ -252,8 +263,9 @@ namespace TortaFen.CADCmd
         {
             CADAppliction.SetCADFocus();
             Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
-            // Each run adds another handler, and the handlers are never checked for duplicates, so
-            // running TSQ twice makes the panel load twice for each selection change.
+            // An earlier subscription is removed first, so running TSQ again keeps a single handler
+            // and one TSG detaches it.
+            doc.ImpliedSelectionChanged -= new EventHandler(doc_ImpliedSelectionChanged);
             doc.ImpliedSelectionChanged += new EventHandler(doc_ImpliedSelectionChanged);
         }
 
