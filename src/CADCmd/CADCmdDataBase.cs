@@ -65,7 +65,8 @@ namespace TortaFen.CADCmd
             //返回数据库路径数据库
             string strDataPath = WinDataFile.OpenDataFile();
             // Connection failures are caught and shown in a message box; after a failure the
-            // current database may already point to the new path.
+            // current database may already point to the new path, the old connection is closed
+            // and the status bar shows no database.
             try
             {
                 if (!string.IsNullOrEmpty(strDataPath))
@@ -79,6 +80,7 @@ namespace TortaFen.CADCmd
                     Com.ComApplication.SetCurrentDatabase(strDataPath);
                     DaoConnection dao = new DaoConnection();
                     dao.CloseDataConn();
+                    dataPane.Text = "";
                     dao.OpenDataConn();
 
                     //显示当前数据库到状态栏
@@ -140,6 +142,7 @@ namespace TortaFen.CADCmd
 
                     DaoConnection dao = new DaoConnection();
                     dao.CloseDataConn();
+                    dataPane.Text = "";
                     dao.OpenDataConn();
 
                     //显示当前数据库到状态栏
