@@ -142,29 +142,31 @@ namespace TortaFen.CADEdit
                     {
                         strSearch = res.StringResult;
                     }
-                    // This transaction is neither committed nor disposed when an exception is
-                    // thrown, because the catch below swallows everything.
-                    Transaction tr = db.TransactionManager.StartTransaction();
-                    LayerTable lt = tr.GetObject(db.LayerTableId, OpenMode.ForWrite) as LayerTable;
-                    foreach (ObjectId ids in lt)
+                    // The transaction is disposed after the commit, and also when an exception is
+                    // thrown before it, which then rolls back.
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
                     {
-                        LayerTableRecord ltr = (LayerTableRecord)tr.GetObject(ids, OpenMode.ForWrite);
-                        string name = ltr.Name;
-                        LayerTableRecord current = (LayerTableRecord)tr.GetObject(db.Clayer, OpenMode.ForRead);
-                        if (ltr.Name != current.Name)
+                        LayerTable lt = tr.GetObject(db.LayerTableId, OpenMode.ForWrite) as LayerTable;
+                        foreach (ObjectId ids in lt)
                         {
-                            // An empty prefix has length zero and matches every name, so it
-                            // freezes every layer except the current one.
-                            if (name.Length >= strSearch.Length)
+                            LayerTableRecord ltr = (LayerTableRecord)tr.GetObject(ids, OpenMode.ForWrite);
+                            string name = ltr.Name;
+                            LayerTableRecord current = (LayerTableRecord)tr.GetObject(db.Clayer, OpenMode.ForRead);
+                            if (ltr.Name != current.Name)
                             {
-                                if (name.Substring(0, strSearch.Length).ToUpper().Equals(strSearch.ToUpper()))
+                                // An empty prefix has length zero and matches every name, so it
+                                // freezes every layer except the current one.
+                                if (name.Length >= strSearch.Length)
                                 {
-                                    ltr.IsFrozen = true;
+                                    if (name.Substring(0, strSearch.Length).ToUpper().Equals(strSearch.ToUpper()))
+                                    {
+                                        ltr.IsFrozen = true;
+                                    }
                                 }
                             }
                         }
+                        tr.Commit();
                     }
-                    tr.Commit();
                 }
                 catch { }
             }
