@@ -279,7 +279,7 @@ namespace TortaFen.CADEdit
                     var pipePoinsTmp = pipePoints.Where(b => b.TextLayerName == layerObj.Key).OrderBy(b => b.X).ThenBy(b => b.Y);
                     foreach (var pipPoint in pipePoinsTmp)
                     {
-                        double textLen = (CADFunction.GetStringLenght(pipPoint.ExpNum, CADAppliction.Param.DHTextHeight, TextStyle_OId, 1));
+                        double textLen = (CADFunction.GetStringLenght(pipPoint.ExpNum, CADAppliction.Param.DHTextHeight, TextStyle_OId, CADAppliction.Param.DHTextWidthFactor));
                         // The point's X and Y are swapped into drawing coordinates, so the pipe
                         // point's Y becomes drawing X and its X becomes drawing Y.
                         Point3d pt = new Point3d(pipPoint.Y.Value, pipPoint.X.Value, pipPoint.Z.Value);
