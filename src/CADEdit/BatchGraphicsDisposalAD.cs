@@ -150,19 +150,18 @@ namespace TortaFen.CADEdit
                         // counted below.
                         if (objCollect.Count > 0)
                         {
-                            Database dbGrid = new Database(false, true);
                             // Wblock builds a new database from the kept entities and the records
                             // they depend on, with the origin as base point, so coordinates stay
-                            // as they were.
-                            dbGrid = db.Wblock(objCollect, Point3d.Origin);
-                            dbGrid.SaveAs(strSave + System.IO.Path.GetFileName(lstFile[i]), this.CADDwgVersion);
+                            // as they were. It is disposed once saved.
+                            using (Database dbGrid = db.Wblock(objCollect, Point3d.Origin))
+                            {
+                                dbGrid.SaveAs(strSave + System.IO.Path.GetFileName(lstFile[i]), this.CADDwgVersion);
+                            }
                         }
                         #endregion
                         #endregion
                         iCount++;
                     }
-                    // Only the read database is disposed here. The database written by Wblock is
-                    // not.
                     db.Dispose();
             }
             // The count includes sheets for which no file was written because nothing was kept.
@@ -285,9 +284,10 @@ namespace TortaFen.CADEdit
                             strSave += "\\";
                         if (objCollect.Count > 0)
                         {
-                            Database dbSave = new Database(false, true);
-                            dbSave = dbPiece.Wblock(objCollect, Point3d.Origin);
-                            dbSave.SaveAs(strSave + System.IO.Path.GetFileName(lstFile[i]), this.CADDwgVersion);
+                            using (Database dbSave = dbPiece.Wblock(objCollect, Point3d.Origin))
+                            {
+                                dbSave.SaveAs(strSave + System.IO.Path.GetFileName(lstFile[i]), this.CADDwgVersion);
+                            }
                         }
                         // The sheet is counted once, however many files were merged into it.
                         iCount++;
@@ -306,8 +306,8 @@ namespace TortaFen.CADEdit
             for (int i = 0; i < lstFile.Count; i++)
             {
                 string strFile = lstFile[i];
-                // Any failure to open, zoom or save a file is swallowed, and the loop moves on to
-                // the next file without any message.
+                // A failure to open, zoom or save a file is written to the command line, and the
+                // loop moves on to the next file.
                 try
                 {
                     Document doc = docLib.Open(strFile, true);
@@ -334,8 +334,9 @@ namespace TortaFen.CADEdit
                     //操作后自动保存
                     doc.CloseAndSave(strSavePath + strMapNum + ".dwg");
                 }
-                catch
+                catch (System.Exception ex)
                 {
+                    docLib.MdiActiveDocument.Editor.WriteMessage("\n" + strFile + " 处理发生错误：" + ex.Message);
                 }
             }
         }
