@@ -7,6 +7,7 @@ using Com.Entity.Pipe;
 using Com.Function;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using TortaFen.CADEntity;
 using TortaFen.CADPipe;
@@ -596,7 +597,7 @@ namespace TortaFen.CADEdit
                         Point3d textPoint = textTmp.Position;
                         // Commas in a layer name or text are not escaped and will shift the
                         // columns in that row.
-                        dataObj.Add(textTmp.Layer + "," + textTmp.TextString + "," + textPoint.X.ToString("0.000") + "," + textPoint.Y.ToString("0.000") + "," + textPoint.Z.ToString("0.000"));
+                        dataObj.Add(textTmp.Layer + "," + textTmp.TextString + "," + textPoint.X.ToString("0.000", CultureInfo.InvariantCulture) + "," + textPoint.Y.ToString("0.000", CultureInfo.InvariantCulture) + "," + textPoint.Z.ToString("0.000", CultureInfo.InvariantCulture));
                     }
                     // The header is always there, so the file is written even when no text adds a
                     // row.
