@@ -132,29 +132,29 @@ namespace TortaFen.CADPipe
 
                         // The indexer throws if the block name is not defined in the block table,
                         // so CreateControlPointBlock must have run on this drawing first.
-                        Autodesk.AutoCAD.DatabaseServices.BlockReference control1 = new BlockReference(position, bt[kzdBlockName]);
-                        control1.ScaleFactors = new Scale3d(douSize);
+                        Autodesk.AutoCAD.DatabaseServices.BlockReference controlBlock = new BlockReference(position, bt[kzdBlockName]);
+                        controlBlock.ScaleFactors = new Scale3d(douSize);
 
                         // Layer ids are cached per layer name for the life of this instance. A
                         // layer is created once, the first time its name is needed, and reused by
                         // every later entity.
                         if(dicLayerObjectId.ContainsKey(layerName))
-                            control1.LayerId = (ObjectId)dicLayerObjectId[layerName];
+                            controlBlock.LayerId = (ObjectId)dicLayerObjectId[layerName];
                         else
                         {
                             ObjectId layerId = CADEntity.CADLayer.CreateLayer(layerName, layerColorIndex);
                             dicLayerObjectId.Add(layerName, layerId);
-                            control1.LayerId = layerId;
+                            controlBlock.LayerId = layerId;
                         }
 
-                        ObjectId wayKZD = btr.AppendEntity(control1);
+                        ObjectId wayKZD = btr.AppendEntity(controlBlock);
 
                         // CreateXrecord runs after AppendEntity because an extension dictionary
                         // can only be created on an entity that already belongs to the database.
                         // It opens its own nested transaction and commits that inside the outer
                         // one.
-                        CreateXrecord(kzd, control1);
-                        mytrans.AddNewlyCreatedDBObject(control1, true);
+                        CreateXrecord(kzd, controlBlock);
+                        mytrans.AddNewlyCreatedDBObject(controlBlock, true);
 
                         Point3d pt3;
                         // With heights shown, the symbol is followed by a leader line from
@@ -553,9 +553,9 @@ namespace TortaFen.CADPipe
                 // For a block reference the insertion point overrides the stored coordinates.
                 // Moving a symbol therefore changes X, Y and H on read-back, while the stored text
                 // keeps the values from drawing time.
-                entKZD.X = (double)blockObject.Position.X;
-                entKZD.Y = (double)blockObject.Position.Y;
-                entKZD.H = (double)blockObject.Position.Z;
+                entKZD.X = blockObject.Position.X;
+                entKZD.Y = blockObject.Position.Y;
+                entKZD.H = blockObject.Position.Z;
             }
 
             return entKZD;

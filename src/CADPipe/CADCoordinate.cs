@@ -266,32 +266,32 @@ namespace TortaFen.CADPipe
                             }
                             Point3d ptB = new Point3d(x1, y1, z1);
 
-                            DBText txt20 = new DBText();
-                            txt20.Height = douNumberHeight;
-                            txt20.Position = ptNumX;
-                            txt20.TextStyleId = idTextStyle;
-                            txt20.TextString = textX;
-                            txt20.LayerId = idLayer;
-                            acBlkTblRec.AppendEntity(txt20);
-                            acTrans.AddNewlyCreatedDBObject(txt20, true);
+                            DBText txtX = new DBText();
+                            txtX.Height = douNumberHeight;
+                            txtX.Position = ptNumX;
+                            txtX.TextStyleId = idTextStyle;
+                            txtX.TextString = textX;
+                            txtX.LayerId = idLayer;
+                            acBlkTblRec.AppendEntity(txtX);
+                            acTrans.AddNewlyCreatedDBObject(txtX, true);
 
-                            DBText txt21 = new DBText();
-                            txt21.Height = douNumberHeight;
-                            txt21.Position = ptNumY;
-                            txt21.TextStyleId = idTextStyle;
-                            txt21.TextString = textY;
-                            txt21.LayerId = idLayer;
-                            acBlkTblRec.AppendEntity(txt21);
-                            acTrans.AddNewlyCreatedDBObject(txt21, true);
+                            DBText txtY = new DBText();
+                            txtY.Height = douNumberHeight;
+                            txtY.Position = ptNumY;
+                            txtY.TextStyleId = idTextStyle;
+                            txtY.TextString = textY;
+                            txtY.LayerId = idLayer;
+                            acBlkTblRec.AppendEntity(txtY);
+                            acTrans.AddNewlyCreatedDBObject(txtY, true);
 
-                            DBText txt22 = new DBText();
-                            txt22.Height = douNumberHeight;
-                            txt22.Position = ptNumH;
-                            txt22.TextStyleId = idTextStyle;
-                            txt22.TextString = textH;
-                            txt22.LayerId = idLayer;
-                            acBlkTblRec.AppendEntity(txt22);
-                            acTrans.AddNewlyCreatedDBObject(txt22, true);
+                            DBText txtH = new DBText();
+                            txtH.Height = douNumberHeight;
+                            txtH.Position = ptNumH;
+                            txtH.TextStyleId = idTextStyle;
+                            txtH.TextString = textH;
+                            txtH.LayerId = idLayer;
+                            acBlkTblRec.AppendEntity(txtH);
+                            acTrans.AddNewlyCreatedDBObject(txtH, true);
 
                             //-----------------绘制引线-------------
                             Polyline acPoly = new Polyline();

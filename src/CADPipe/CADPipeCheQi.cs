@@ -155,15 +155,15 @@ namespace TortaFen.CADPipe
                                         {
                                             DBText txt = new DBText();
                                             txt.TextString = texts[i].ToString();
-                                            double num = 0;
+                                            double xOffset = 0;
                                             switch (i)
                                             {
                                                 // Columns sit at x offsets 0.5, 6, 11.5 and 31 from
                                                 // the picked point. Any text past the fourth has no
                                                 // offset set and keeps the default position.
                                                 case 0:
-                                                    num = 0.5;
-                                                    txt.Position = new Point3d(ptd.X + num, ptd.Y, ptd.Z);
+                                                    xOffset = 0.5;
+                                                    txt.Position = new Point3d(ptd.X + xOffset, ptd.Y, ptd.Z);
                                                     double ltxtwith = CADFunction.GetStringLenght("管类", 1.5, txtStyleID);
                                                     // The first column is squeezed or stretched so its
                                                     // text matches the width of "管类" at height 1.5,
@@ -171,16 +171,16 @@ namespace TortaFen.CADPipe
                                                     txt.WidthFactor = ltxtwith / CADFunction.GetStringLenght(texts[i].ToString(), 1.5, txtStyleID);
                                                     break;
                                                 case 1:
-                                                    num = 6;
-                                                    txt.Position = new Point3d(ptd.X + num, ptd.Y, ptd.Z);
+                                                    xOffset = 6;
+                                                    txt.Position = new Point3d(ptd.X + xOffset, ptd.Y, ptd.Z);
                                                     break;
                                                 case 2:
-                                                    num = 11.5;
-                                                    txt.Position = new Point3d(ptd.X + num, ptd.Y, ptd.Z);
+                                                    xOffset = 11.5;
+                                                    txt.Position = new Point3d(ptd.X + xOffset, ptd.Y, ptd.Z);
                                                     break;
                                                 case 3:
-                                                    num = 31;
-                                                    txt.Position = new Point3d(ptd.X + num, ptd.Y, ptd.Z);
+                                                    xOffset = 31;
+                                                    txt.Position = new Point3d(ptd.X + xOffset, ptd.Y, ptd.Z);
                                                     break;
                                                 default:
                                                     break;
@@ -514,8 +514,8 @@ namespace TortaFen.CADPipe
                             return;
                         }
                         //计算距离/排序
-                        List<double> distances = new List<double>();
-                        Dictionary<double, ObjectId> distancesObjId = new Dictionary<double, ObjectId>();
+                        List<double> angles = new List<double>();
+                        Dictionary<double, ObjectId> angleObjIds = new Dictionary<double, ObjectId>();
                         foreach (KeyValuePair<ObjectId, Point3d> kv in objIdVertex)
                         {
                             // The sort key comes from GetLineAngle between each label's current
@@ -523,29 +523,29 @@ namespace TortaFen.CADPipe
                             // by 0.001 until the key is unique, because the dictionary cannot hold
                             // duplicate keys. Two labels with equal keys therefore end up 0.001
                             // apart in the order.
-                            double distance = CADFunction.GetLineAngle(kv.Value, pt3d);
-                            while (distancesObjId.ContainsKey(distance))
+                            double angle = CADFunction.GetLineAngle(kv.Value, pt3d);
+                            while (angleObjIds.ContainsKey(angle))
                             {
-                                distance += 0.001;
+                                angle += 0.001;
                             }
-                            distancesObjId.Add(distance, kv.Key);
-                            distances.Add(distance);
+                            angleObjIds.Add(angle, kv.Key);
+                            angles.Add(angle);
                         }
                         // Order depends only on the vertex of the last label read in the first
                         // loop. Going leftward uses ascending keys; otherwise keys are descending.
                         // This sets which label is placed first at the lowest row.
                         if (vertex.X > pt3d.X)
                         {
-                            distances.Sort();
+                            angles.Sort();
                         }
                         else
                         {
-                            distances.Sort();
-                            distances.Reverse();
+                            angles.Sort();
+                            angles.Reverse();
                         }
-                        foreach (double distance in distances)
+                        foreach (double angle in angles)
                         {
-                            ObjectId objId = distancesObjId[distance];
+                            ObjectId objId = angleObjIds[angle];
                             DBText text = trans.GetObject(objId, OpenMode.ForWrite) as DBText;
                             bool isYdComplete = false;
                             vertex = new Point3d(text.Position.X, text.Position.Y, 0);

@@ -449,12 +449,12 @@ namespace TortaFen.CADPipe
                             RegAppTable ratb = ta.GetObject(bt.Database.RegAppTableId, OpenMode.ForWrite) as RegAppTable;
                             List<TypedValue> extPipeLineDataList = new List<TypedValue>
                                {
-                                    new TypedValue(1001, pline.Id.ToString()),              new TypedValue(1000, "Id编号"),
-                                    new TypedValue(1001, pline.BenExpNum),                  new TypedValue(1000, "起点"),
-                                    new TypedValue(1001, pline.EndExpNum),                  new TypedValue(1000, "终点"),
-                                    new TypedValue(1001, Com.ComApplication.SerchKeyString),new TypedValue(1000, topNote),
-                                    new TypedValue(1000, strBenDepth),                      new TypedValue(1000, strEndDepth),
-                                    new TypedValue(1001, "管线说明"),                         new TypedValue(1000, pline.Explain),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, pline.Id.ToString()),              new TypedValue((int)DxfCode.ExtendedDataAsciiString, "Id编号"),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, pline.BenExpNum),                  new TypedValue((int)DxfCode.ExtendedDataAsciiString, "起点"),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, pline.EndExpNum),                  new TypedValue((int)DxfCode.ExtendedDataAsciiString, "终点"),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, Com.ComApplication.SerchKeyString),new TypedValue((int)DxfCode.ExtendedDataAsciiString, topNote),
+                                    new TypedValue((int)DxfCode.ExtendedDataAsciiString, strBenDepth),                      new TypedValue((int)DxfCode.ExtendedDataAsciiString, strEndDepth),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, "管线说明"),                         new TypedValue((int)DxfCode.ExtendedDataAsciiString, pline.Explain),
                                };
 
                             //新建一个AppId;
@@ -463,13 +463,13 @@ namespace TortaFen.CADPipe
                                 // XData needs every 1001 application name in the RegApp table
                                 // first, or the XData assignment fails. Names already present are
                                 // skipped.
-                                if (item.TypeCode == 1001)
+                                if (item.TypeCode == (int)DxfCode.ExtendedDataRegAppName)
                                 {
-                                    string test = item.Value.ToString();
-                                    if (!ratb.Has(test))
+                                    string appName = item.Value.ToString();
+                                    if (!ratb.Has(appName))
                                     {
                                         RegAppTableRecord ratbr = new RegAppTableRecord();
-                                        ratbr.Name = test;
+                                        ratbr.Name = appName;
                                         ratb.Add(ratbr);
                                         ta.AddNewlyCreatedDBObject(ratbr, true);
                                     }
@@ -478,9 +478,9 @@ namespace TortaFen.CADPipe
                             ResultBuffer rb = new ResultBuffer(extPipeLineDataList.ToArray());
                             objPipeLine.XData = rb;
                         }
-                        catch (Exception ed)
+                        catch (Exception ex)
                         {
-                            string err = ed.Message;
+                            string err = ex.Message;
                         }
 
                         Xrecord dicdata = new Xrecord();
@@ -492,7 +492,7 @@ namespace TortaFen.CADPipe
                         string strPipeLineInfo = Com.Function.JsonClass.ObjectToJSON(pline);
                         Com.Function.SymmetricMethod smethod = new Com.Function.SymmetricMethod();
 
-                        dicvalrbf.Add(new TypedValue(1, smethod.Encrypto(strPipeLineInfo)));//写入字段
+                        dicvalrbf.Add(new TypedValue((int)DxfCode.Text, smethod.Encrypto(strPipeLineInfo)));//写入字段
 
                         dicdata.Data = dicvalrbf;
                         // The line is added to the transaction after its extension dictionary is
@@ -512,7 +512,7 @@ namespace TortaFen.CADPipe
                         {
                             string benPointCode = pline.BenExpNum.ToUpper().Trim();
                             string endPointCode = pline.EndExpNum.ToUpper().Trim();
-                            bool isTrue = false;
+                            bool isNullLineType = false;
                             // A code ending in "Z" or "Y" on either end draws the line with the
                             // line type that drops the dashes, and marks the top pipe polyline the
                             // same way.
@@ -523,7 +523,7 @@ namespace TortaFen.CADPipe
                                 )
                             {
                                 objPipeLine.LinetypeId = NullPipeLineTypeObjId;
-                                isTrue = true;
+                                isNullLineType = true;
                             }
 
                             // For a numeric D_S the width is D_S/1000. For "a X b" it is a/1000
@@ -551,7 +551,7 @@ namespace TortaFen.CADPipe
 
                                 // This opens its own transaction while the outer one is still
                                 // open, so the polyline commits separately from the pipe line.
-                                CreatePolylineDG(plineLayerObjId, pline, isTrue, douPipeWidth);
+                                CreatePolylineDG(plineLayerObjId, pline, isNullLineType, douPipeWidth);
                             }
                         }
 
@@ -597,7 +597,7 @@ namespace TortaFen.CADPipe
                             DBTextObj.LayerId = explainLayerObjId;
                             DBTextObj.TextStyleId = textStyleObjId;
                             DBTextObj.WidthFactor = param.DHTextWidthFactor;
-                            ObjectId xa = btr.AppendEntity(DBTextObj);
+                            btr.AppendEntity(DBTextObj);
 
                             //扩展属性
                             try
@@ -605,22 +605,22 @@ namespace TortaFen.CADPipe
                                 RegAppTable ratb = ta.GetObject(bt.Database.RegAppTableId, OpenMode.ForWrite) as RegAppTable;
                                 List<TypedValue> extDataList = new List<TypedValue>
                                {
-                                    new TypedValue(1001, pline.Id.ToString()),     new TypedValue(1000, "Id编号"),
-                                    new TypedValue(1001, pline.BenExpNum),         new TypedValue(1000, "起点"),
-                                    new TypedValue(1001, pline.EndExpNum),         new TypedValue(1000, "终点"),
-                                    new TypedValue(1001, "管点说明"),                new TypedValue(1000, pline.Explain),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, pline.Id.ToString()),     new TypedValue((int)DxfCode.ExtendedDataAsciiString, "Id编号"),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, pline.BenExpNum),         new TypedValue((int)DxfCode.ExtendedDataAsciiString, "起点"),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, pline.EndExpNum),         new TypedValue((int)DxfCode.ExtendedDataAsciiString, "终点"),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, "管点说明"),                new TypedValue((int)DxfCode.ExtendedDataAsciiString, pline.Explain),
                                };
 
                                 //新建一个AppId;
                                 foreach (TypedValue item in extDataList)
                                 {
-                                    if (item.TypeCode == 1001)
+                                    if (item.TypeCode == (int)DxfCode.ExtendedDataRegAppName)
                                     {
-                                        string test = item.Value.ToString();
-                                        if (!ratb.Has(test))
+                                        string appName = item.Value.ToString();
+                                        if (!ratb.Has(appName))
                                         {
                                             RegAppTableRecord ratbr = new RegAppTableRecord();
-                                            ratbr.Name = test;
+                                            ratbr.Name = appName;
                                             ratb.Add(ratbr);
                                             ta.AddNewlyCreatedDBObject(ratbr, true);
                                         }
@@ -629,9 +629,9 @@ namespace TortaFen.CADPipe
                                 ResultBuffer rb = new ResultBuffer(extDataList.ToArray());
                                 DBTextObj.XData = rb;
                             }
-                            catch (Exception ed)
+                            catch (Exception ex)
                             {
-                                string err = ed.Message;
+                                string err = ex.Message;
                             }
                             ta.AddNewlyCreatedDBObject(DBTextObj, true);
                         }
@@ -671,8 +671,8 @@ namespace TortaFen.CADPipe
                                         string strKey = textLineTypeName + chkReverse;
                                         if (!dicPsLineTypes.ContainsKey(strKey))
                                         {
-                                            ObjectId strObjId = CADEntity.CADLineTypeTable.CreatePsLineType(textLineTypeName, chkReverse, ObjIdDrainLineFont, ObjIdLineTypeFont);
-                                            dicPsLineTypes.Add(strKey, strObjId);
+                                            ObjectId lineTypeId = CADEntity.CADLineTypeTable.CreatePsLineType(textLineTypeName, chkReverse, ObjIdDrainLineFont, ObjIdLineTypeFont);
+                                            dicPsLineTypes.Add(strKey, lineTypeId);
                                         }
                                         if (dicPsLineTypes.ContainsKey(strKey))
                                         {
@@ -708,19 +708,19 @@ namespace TortaFen.CADPipe
                                     //分雨污排水设置
                                     if (param.IsGzSzPsMap)
                                     {
-                                        bool tempat = false;
-                                        // tempat is true when the angle falls in (π/2, 3π/2], the
+                                        bool isLeftPointing = false;
+                                        // isLeftPointing is true when the angle falls in (π/2, 3π/2], the
                                         // left-pointing half, and selects the "_1" variant of the
                                         // flow block.
                                         if ((Math.PI / 2 < douPipeAngle && douPipeAngle <= Math.PI) || ((Math.PI) < douPipeAngle && douPipeAngle <= (Math.PI * 3 / 2)))
                                         {
-                                            tempat = true;
+                                            isLeftPointing = true;
                                         }
                                         // && binds tighter than ||, so this reads as (round pipe
                                         // wide enough) or (rectangular "X" section wide enough).
                                         if (param.IsDrawGdQB && pline.Width >= param.GdQBGj && Com.ExpandMethod.StringExpand.IsNumber(pline.D_S) || param.IsDrawGqQB && pline.Width >= param.GqQBKd && pline.D_S.ToUpper().Contains("X"))//石墨标、光泉标注
                                         {
-                                            if (tempat)
+                                            if (isLeftPointing)
                                             {
                                                 blockname = "QLX_1";
                                             }
@@ -731,7 +731,7 @@ namespace TortaFen.CADPipe
                                         }
                                         else
                                         {
-                                            if (tempat)
+                                            if (isLeftPointing)
                                             {
                                                 blockname = "GLX_1";
                                             }
@@ -794,8 +794,8 @@ namespace TortaFen.CADPipe
                                             strKey = textLineTypeName + "虚线" + chkReverse;
                                             if (!dicLineTypes.ContainsKey(strKey))
                                             {
-                                                ObjectId strObjId = CADEntity.CADLineTypeTable.CreateNullPipeComplexLineType(textLineTypeName, chkReverse, ObjIdLineTypeFont);//去掉虚线
-                                                dicLineTypes.Add(strKey, strObjId);
+                                                ObjectId lineTypeId = CADEntity.CADLineTypeTable.CreateNullPipeComplexLineType(textLineTypeName, chkReverse, ObjIdLineTypeFont);//去掉虚线
+                                                dicLineTypes.Add(strKey, lineTypeId);
                                             }
                                         }
                                         else
@@ -803,8 +803,8 @@ namespace TortaFen.CADPipe
                                             strKey = textLineTypeName + chkReverse;
                                             if (!dicLineTypes.ContainsKey(strKey))
                                             {
-                                                ObjectId strObjId = CADEntity.CADLineTypeTable.CreateComplexLineType(textLineTypeName, chkReverse, ObjIdLineTypeFont);
-                                                dicLineTypes.Add(strKey, strObjId);
+                                                ObjectId lineTypeId = CADEntity.CADLineTypeTable.CreateComplexLineType(textLineTypeName, chkReverse, ObjIdLineTypeFont);
+                                                dicLineTypes.Add(strKey, lineTypeId);
                                             }
                                         }
                                         if (dicLineTypes.ContainsKey(strKey))
@@ -1016,11 +1016,11 @@ namespace TortaFen.CADPipe
             double douHeight = param.NoteTextHeight;
             double WidthFactor = param.NoteWidthFactor;
 
-            double msFontHeight = CADFunction.GetStringLenght(strPipeNoteText, douHeight, textStyleObjId, WidthFactor);
+            double textLength = CADFunction.GetStringLenght(strPipeNoteText, douHeight, textStyleObjId, WidthFactor);
 
             // When the fit check is on, the label is drawn only if the segment is longer than the
             // rendered text width.
-            if (entPipePline.Length > msFontHeight || !param.IsAccordingToPipeLenghtDrawText)
+            if (entPipePline.Length > textLength || !param.IsAccordingToPipeLenghtDrawText)
             {
                 DBText DBTextObj = new DBText();
                 DBTextObj.TextString = strPipeNoteText;
@@ -1040,7 +1040,7 @@ namespace TortaFen.CADPipe
                 //新建文字样式并创建文字样式ID
                 DBTextObj.TextStyleId = textStyleObjId;
                 DBTextObj.WidthFactor = WidthFactor;
-                ObjectId xa = btr.AppendEntity(DBTextObj);
+                btr.AppendEntity(DBTextObj);
 
                 //扩展属性
                 Xrecord dicdata = new Xrecord();
@@ -1048,8 +1048,8 @@ namespace TortaFen.CADPipe
 
                 // Empty point codes are stored as "空" so the Xrecord always holds two string
                 // values.
-                dicvalrbf.Add(new TypedValue(1, string.IsNullOrEmpty(entPipePline.BenExpNum) ? "空" : entPipePline.BenExpNum));
-                dicvalrbf.Add(new TypedValue(1, string.IsNullOrEmpty(entPipePline.EndExpNum) ? "空" : entPipePline.EndExpNum));
+                dicvalrbf.Add(new TypedValue((int)DxfCode.Text, string.IsNullOrEmpty(entPipePline.BenExpNum) ? "空" : entPipePline.BenExpNum));
+                dicvalrbf.Add(new TypedValue((int)DxfCode.Text, string.IsNullOrEmpty(entPipePline.EndExpNum) ? "空" : entPipePline.EndExpNum));
 
                 dicdata.Data = dicvalrbf;
                 DBTextObj.CreateExtensionDictionary();
@@ -1065,10 +1065,10 @@ namespace TortaFen.CADPipe
         /// </summary>
         /// <param name="plineLayerObjId"></param>
         /// <param name="pline"></param>
-        /// <param name="isTrue"></param>
+        /// <param name="isNullLineType"></param>
         /// <param name="douWidth"></param>
         /// <returns></returns>
-        private ObjectId CreatePolylineDG(ObjectId plineLayerObjId, Com.Entity.Pipe.EntPipePline pline, bool isTrue, double douWidth)
+        private ObjectId CreatePolylineDG(ObjectId plineLayerObjId, Com.Entity.Pipe.EntPipePline pline, bool isNullLineType, double douWidth)
         {
             Database db = HostApplicationServices.WorkingDatabase;
             using (Acap.DocumentLock doclock = Acap.Core.Application.DocumentManager.MdiActiveDocument.LockDocument())
@@ -1088,7 +1088,7 @@ namespace TortaFen.CADPipe
                     polyline.ColorIndex = 256;
                     polyline.Closed = false;
                     polyline.ConstantWidth = douWidth;
-                    if (isTrue)
+                    if (isNullLineType)
                     {
                         polyline.Linetype = "2_1";
                         polyline.LinetypeId = NullPipeLineTypeObjId;
@@ -1155,9 +1155,8 @@ namespace TortaFen.CADPipe
                     BlockTable bt = (BlockTable)ta.GetObject(db.BlockTableId, OpenMode.ForRead, false);
                     BlockTableRecord btr = (BlockTableRecord)ta.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite, false);
 
-                    // 0.8 is the width factor used for the text, despite the variable's name.
-                    double msFontHeight = 0.8;
-                    double msTxtLen = CADFunction.GetStringLenght(strPipeText, GxZJHeight, textStyleObjId, msFontHeight);
+                    double widthFactor = 0.8;
+                    double msTxtLen = CADFunction.GetStringLenght(strPipeText, GxZJHeight, textStyleObjId, widthFactor);
                     double dis = Math.Sqrt(Math.Pow((double)pline.BenX - (double)pline.EndX, 2) + Math.Pow((double)pline.BenY - (double)pline.EndY, 2));
                     if (dis > msTxtLen || !chkGxLenght)
                     {
@@ -1172,13 +1171,13 @@ namespace TortaFen.CADPipe
                         GxZJTxt.LayerId = GxZJLayerId;
                         //新建文字样式并创建文字样式ID
                         GxZJTxt.TextStyleId = textStyleObjId;
-                        GxZJTxt.WidthFactor = msFontHeight;
+                        GxZJTxt.WidthFactor = widthFactor;
                         objid = btr.AppendEntity(GxZJTxt);
 
                         Xrecord dicdata = new Xrecord();
                         ResultBuffer dicvalrbf = new ResultBuffer();
-                        dicvalrbf.Add(new TypedValue(1, pline.BenExpNum));
-                        dicvalrbf.Add(new TypedValue(1, pline.EndExpNum));
+                        dicvalrbf.Add(new TypedValue((int)DxfCode.Text, pline.BenExpNum));
+                        dicvalrbf.Add(new TypedValue((int)DxfCode.Text, pline.EndExpNum));
                         dicdata.Data = dicvalrbf;
                         GxZJTxt.CreateExtensionDictionary();
                         DBDictionary objDict = ta.GetObject(GxZJTxt.ExtensionDictionary, OpenMode.ForWrite, false) as DBDictionary;
@@ -1290,7 +1289,7 @@ namespace TortaFen.CADPipe
             {
                 #region 通过管线图层，选择
                 TypedValue[] tvStart = new TypedValue[1];
-                tvStart.SetValue(new TypedValue(0, "Line"), 0);
+                tvStart.SetValue(new TypedValue((int)DxfCode.Start, "Line"), 0);
                 SelectionFilter sf = new SelectionFilter(tvStart);
                 PromptSelectionResult psr = ed.GetSelection(sf);
                 if (psr.Status == PromptStatus.OK)
@@ -1298,9 +1297,9 @@ namespace TortaFen.CADPipe
                     using (Transaction trans = db.TransactionManager.StartTransaction())
                     {
                         Line PipePlineObject = null;
-                        bool flag = false;
+                        bool isFound = false;
                         // The first picked Line with an extension dictionary wins. If none has
-                        // one, PipePlineObject is left pointing at the last Line checked and flag
+                        // one, PipePlineObject is left pointing at the last Line checked and isFound
                         // stays false.
                         foreach (ObjectId id in psr.Value.GetObjectIds())
                         {
@@ -1311,11 +1310,11 @@ namespace TortaFen.CADPipe
                                 {
                                     continue;
                                 }
-                                flag = true;
+                                isFound = true;
                                 break;
                             }
                         }
-                        if (flag)
+                        if (isFound)
                         {
                             try
                             {
@@ -1353,10 +1352,10 @@ namespace TortaFen.CADPipe
                 // The filter needs all three XData application names on the line: both point codes
                 // and the pipe Id, which DrawPline registers.
                 TypedValue[] tvStart = new TypedValue[4];
-                tvStart.SetValue(new TypedValue(0, "Line"), 0);
-                tvStart.SetValue(new TypedValue(1001, strBenExpNum), 1);
-                tvStart.SetValue(new TypedValue(1001, strEndExpNum), 2);
-                tvStart.SetValue(new TypedValue(1001, logPipePlineId.ToString()), 3);
+                tvStart.SetValue(new TypedValue((int)DxfCode.Start, "Line"), 0);
+                tvStart.SetValue(new TypedValue((int)DxfCode.ExtendedDataRegAppName, strBenExpNum), 1);
+                tvStart.SetValue(new TypedValue((int)DxfCode.ExtendedDataRegAppName, strEndExpNum), 2);
+                tvStart.SetValue(new TypedValue((int)DxfCode.ExtendedDataRegAppName, logPipePlineId.ToString()), 3);
                 SelectionFilter sf = new SelectionFilter(tvStart);
                 PromptSelectionResult psr = ed.SelectAll(sf);
                 if (psr.Status == PromptStatus.OK)
@@ -1364,7 +1363,7 @@ namespace TortaFen.CADPipe
                     using (Transaction trans = db.TransactionManager.StartTransaction())
                     {
                         Line PipePlineObject = null;
-                        bool flag = false;
+                        bool isFound = false;
                         foreach (ObjectId id in psr.Value.GetObjectIds())
                         {
                             PipePlineObject = trans.GetObject(id, OpenMode.ForRead) as Line;
@@ -1374,11 +1373,11 @@ namespace TortaFen.CADPipe
                                 {
                                     continue;
                                 }
-                                flag = true;
+                                isFound = true;
                                 break;
                             }
                         }
-                        if (flag)
+                        if (isFound)
                         {
                             try
                             {
@@ -1418,7 +1417,7 @@ namespace TortaFen.CADPipe
                 using (Transaction trans = db.TransactionManager.StartTransaction())
                 {
                     TypedValue[] datatype = new TypedValue[1];
-                    datatype.SetValue(new TypedValue(0, "Line"), 0);
+                    datatype.SetValue(new TypedValue((int)DxfCode.Start, "Line"), 0);
                     SelectionFilter filter = new SelectionFilter(datatype);
                     PromptSelectionResult psr = null;
                     if (isSelect_Point)
@@ -1488,7 +1487,7 @@ namespace TortaFen.CADPipe
                 Point3d p1P = new Point3d();
                 Point3d p2P = new Point3d();
                 TypedValue[] dataTypeP = new TypedValue[1];
-                dataTypeP.SetValue(new TypedValue(0, "Line"), 0);
+                dataTypeP.SetValue(new TypedValue((int)DxfCode.Start, "Line"), 0);
                 SelectionFilter filterP = new SelectionFilter(dataTypeP);
                 PromptSelectionResult psrP = ed.GetSelection(filterP);//获取所选择的管线
 
@@ -1569,7 +1568,7 @@ namespace TortaFen.CADPipe
                 tvStart.SetValue(new TypedValue((int)DxfCode.LayerName, "HSL*"), 8);
                 tvStart.SetValue(new TypedValue((int)DxfCode.Operator, "or>"), 9);
                 tvStart.SetValue(new TypedValue((int)DxfCode.Operator, "<and"), 10);
-                tvStart.SetValue(new TypedValue(0, "line"), 11);
+                tvStart.SetValue(new TypedValue((int)DxfCode.Start, "line"), 11);
                 tvStart.SetValue(new TypedValue((int)DxfCode.Operator, "and>"), 12);
 
 

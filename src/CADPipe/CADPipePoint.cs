@@ -147,7 +147,7 @@ namespace TortaFen.CADPipe
             using (AC.DocumentManager.MdiActiveDocument.LockDocument())
             {
                 // 建立过滤器，过滤除Insert对象之外的其它对象
-                TypedValue[] values = new TypedValue[] { new TypedValue((int)DxfCode.Start, "Insert"), new Autodesk.AutoCAD.DatabaseServices.TypedValue(1001, strExpNum), new Autodesk.AutoCAD.DatabaseServices.TypedValue(1001, logPipePointId.ToString()) };
+                TypedValue[] values = new TypedValue[] { new TypedValue((int)DxfCode.Start, "Insert"), new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)DxfCode.ExtendedDataRegAppName, strExpNum), new Autodesk.AutoCAD.DatabaseServices.TypedValue((int)DxfCode.ExtendedDataRegAppName, logPipePointId.ToString()) };
                 SelectionFilter filter = new SelectionFilter(values);
                 // 提示用户选择对象
                 PromptSelectionResult psr = ed.SelectAll(filter);
@@ -551,12 +551,12 @@ namespace TortaFen.CADPipe
                             // application names.
                             List<TypedValue> tvList = new List<TypedValue>()
                             {
-                                new TypedValue(1001, point.Id.ToString()),//主键Id号
-                                new TypedValue(1000, "Id编号"),
-                                new TypedValue(1001, point.ExpNum),
-                                new TypedValue(1000, "点号"),
-                                new TypedValue(1001, "管点说明"),
-                                new TypedValue(1000, point.Explain)
+                                new TypedValue((int)DxfCode.ExtendedDataRegAppName, point.Id.ToString()),//主键Id号
+                                new TypedValue((int)DxfCode.ExtendedDataAsciiString, "Id编号"),
+                                new TypedValue((int)DxfCode.ExtendedDataRegAppName, point.ExpNum),
+                                new TypedValue((int)DxfCode.ExtendedDataAsciiString, "点号"),
+                                new TypedValue((int)DxfCode.ExtendedDataRegAppName, "管点说明"),
+                                new TypedValue((int)DxfCode.ExtendedDataAsciiString, point.Explain)
                             };
                             // Every 1001 application name must exist in the RegAppTable before
                             // XData is assigned, otherwise assigning XData fails. Each missing
@@ -710,12 +710,12 @@ namespace TortaFen.CADPipe
                                 RegAppTable acRegAppTbl = ta.GetObject(bt.Database.RegAppTableId, OpenMode.ForWrite) as RegAppTable;
                                 List<TypedValue> tvList = new List<TypedValue>()
                                 {
-                                    new TypedValue(1001, "原点坐标X"),
-                                    new TypedValue(1040,point.Y),
-                                    new TypedValue(1001, "原点坐标Y"),
-                                    new TypedValue(1040,point.X),
-                                    new TypedValue(1001, "管点ID"),
-                                    new TypedValue(1000, point.Id)
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, "原点坐标X"),
+                                    new TypedValue((int)DxfCode.ExtendedDataReal,point.Y),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, "原点坐标Y"),
+                                    new TypedValue((int)DxfCode.ExtendedDataReal,point.X),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, "管点ID"),
+                                    new TypedValue((int)DxfCode.ExtendedDataAsciiString, point.Id)
                                 };
                                 foreach (TypedValue value in tvList)
                                 {
@@ -813,12 +813,12 @@ namespace TortaFen.CADPipe
                                 RegAppTable acRegAppTbl = ta.GetObject(bt.Database.RegAppTableId, OpenMode.ForWrite) as RegAppTable;
                                 List<TypedValue> tvList = new List<TypedValue>()
                                 {
-                                    new TypedValue(1001, point.Id.ToString()),//主键Id号
-                                    new TypedValue(1000, "Id编号"),
-                                    new TypedValue(1001, point.ExpNum),
-                                    new TypedValue(1000, "点号"),
-                                    new TypedValue(1001, "管点说明"),
-                                    new TypedValue(1000, point.Explain)
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, point.Id.ToString()),//主键Id号
+                                    new TypedValue((int)DxfCode.ExtendedDataAsciiString, "Id编号"),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, point.ExpNum),
+                                    new TypedValue((int)DxfCode.ExtendedDataAsciiString, "点号"),
+                                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, "管点说明"),
+                                    new TypedValue((int)DxfCode.ExtendedDataAsciiString, point.Explain)
                                 };
                                 foreach (TypedValue value in tvList)
                                 {
@@ -1552,20 +1552,17 @@ namespace TortaFen.CADPipe
                         if (blockObject.GetType().Name == "BlockReference")
                         {
                             BlockReference lzxNote = (BlockReference)blockObject;
-                            Point3d pt3d = lzxNote.Position;
-                            return pt3d.Z;
+                            return lzxNote.Position.Z;
                         }
                         else if (blockObject.GetType().Name == "Circle")
                         {
                             Circle cir = (Circle)blockObject;
-                            Point3d pt3d = cir.Center;
-                            return pt3d.Z;
+                            return cir.Center.Z;
                         }
                         else if (blockObject.GetType().Name == "DBText")
                         {
                             DBText dbText = (DBText)blockObject;
-                            Point3d pt3d = dbText.Position;
-                            return pt3d.Z;
+                            return dbText.Position.Z;
                         }
                         return 0;
                     }
@@ -1938,12 +1935,12 @@ namespace TortaFen.CADPipe
                                     RegAppTable acRegAppTbl = trans.GetObject(bt.Database.RegAppTableId, OpenMode.ForWrite) as RegAppTable;
                                     List<TypedValue> tvList = new List<TypedValue>()
                             {
-                                new TypedValue(1001, point.Id.ToString()),//主键Id号
-                                new TypedValue(1000, "Id编号"),
-                                new TypedValue(1001, point.ExpNum),
-                                new TypedValue(1000, "点号"),
-                                new TypedValue(1001, "文本内容"),
-                                new TypedValue(1000, fphz.DrawTextString)
+                                new TypedValue((int)DxfCode.ExtendedDataRegAppName, point.Id.ToString()),//主键Id号
+                                new TypedValue((int)DxfCode.ExtendedDataAsciiString, "Id编号"),
+                                new TypedValue((int)DxfCode.ExtendedDataRegAppName, point.ExpNum),
+                                new TypedValue((int)DxfCode.ExtendedDataAsciiString, "点号"),
+                                new TypedValue((int)DxfCode.ExtendedDataRegAppName, "文本内容"),
+                                new TypedValue((int)DxfCode.ExtendedDataAsciiString, fphz.DrawTextString)
                             };
                                     foreach (TypedValue value in tvList)
                                     {
@@ -2053,7 +2050,7 @@ namespace TortaFen.CADPipe
                                         if (!string.IsNullOrEmpty(point.ExpNum) && point.Id > -1)
                                         {
                                             bllPoint.ModifyPipePointValue(updates, point.ExpNum, point.Id);
-                                            ((BlockReference)blockObject).Position = new Point3d(blockObject.Position.X, blockObject.Position.Y, dblSurf_H);
+                                            blockObject.Position = new Point3d(blockObject.Position.X, blockObject.Position.Y, dblSurf_H);
                                             iNumber++;
                                         }
                                     }
@@ -2163,7 +2160,7 @@ namespace TortaFen.CADPipe
                                         if (dblFind != 0)
                                         {
                                             bllPoint.ModifyPipePointValue("地面高程", dblFind, point.ExpNum, point.Id);
-                                            ((BlockReference)blockObject).Position = new Point3d(blockObject.Position.X, blockObject.Position.Y, dblFind);
+                                            blockObject.Position = new Point3d(blockObject.Position.X, blockObject.Position.Y, dblFind);
                                             iNumber++;
                                         }
                                     }

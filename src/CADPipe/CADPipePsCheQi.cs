@@ -1841,7 +1841,7 @@ namespace TortaFen.CADPipe
                                 TypedValue tv = rbe.Current;
                                 // Group code 1001 is the XData application name; with several
                                 // apps, the last one wins.
-                                if (tv.TypeCode == 1001)
+                                if (tv.TypeCode == (int)DxfCode.ExtendedDataRegAppName)
                                 {
                                     XdataApp = tv.Value.ToString();
                                 }
@@ -2099,7 +2099,7 @@ namespace TortaFen.CADPipe
                         while (rbe.MoveNext())
                         {
                             TypedValue tv = rbe.Current;
-                            if (tv.TypeCode == 1001)
+                            if (tv.TypeCode == (int)DxfCode.ExtendedDataRegAppName)
                             {
                                 AppName = tv.Value.ToString();
                             }
@@ -2142,7 +2142,7 @@ namespace TortaFen.CADPipe
                                 while (rbe.MoveNext())
                                 {
                                     TypedValue tv = rbe.Current;
-                                    if (tv.TypeCode == 1001)
+                                    if (tv.TypeCode == (int)DxfCode.ExtendedDataRegAppName)
                                     {
                                         if (AppName == tv.Value.ToString())
                                         {
@@ -2301,7 +2301,7 @@ namespace TortaFen.CADPipe
                             while (rbe.MoveNext())
                             {
                                 TypedValue tv = rbe.Current;
-                                if (tv.TypeCode == 1001)
+                                if (tv.TypeCode == (int)DxfCode.ExtendedDataRegAppName)
                                 {
                                     // The app name is not reset for each entity, so an item with
                                     // XData but no 1001 code reuses the previous name.
@@ -2388,9 +2388,9 @@ namespace TortaFen.CADPipe
 
                         if (psr.Status == PromptStatus.OK)
                         {
-                            List<EntPipePoint> dicPoint = new List<EntPipePoint>();
-                            List<EntPipePline> dicLineBen = new List<EntPipePline>();
-                            List<EntPipePline> dicLineEnd = new List<EntPipePline>();
+                            List<EntPipePoint> listPoint = new List<EntPipePoint>();
+                            List<EntPipePline> listLineBen = new List<EntPipePline>();
+                            List<EntPipePline> listLineEnd = new List<EntPipePline>();
 
                             foreach (ObjectId lineObjId in psr.Value.GetObjectIds())
                             {
@@ -2404,7 +2404,7 @@ namespace TortaFen.CADPipe
                                 while (rbe.MoveNext())
                                 {
                                     TypedValue tv = rbe.Current;
-                                    if (tv.TypeCode == 1001)
+                                    if (tv.TypeCode == (int)DxfCode.ExtendedDataRegAppName)
                                     {
                                         AppNameRef = tv.Value.ToString();
                                     }
@@ -2456,7 +2456,7 @@ namespace TortaFen.CADPipe
                                                 entPipePoint.PsCheQiX = pt1.Y;
                                                 entPipePoint.PsCheQiY = pt1.X;
                                                 entPipePoint.PsCheQiDirection = dir;
-                                                dicPoint.Add(entPipePoint);
+                                                listPoint.Add(entPipePoint);
                                             }
                                             else
                                             {
@@ -2469,7 +2469,7 @@ namespace TortaFen.CADPipe
                                                 entBen.PsCheQiBenDirection = dir;
                                                 entBen.BenExpNum = strBenExnum;
                                                 entBen.EndExpNum = strEndExnum;
-                                                dicLineBen.Add(entBen);
+                                                listLineBen.Add(entBen);
 
                                                 // The same position is written again with begin and
                                                 // end swapped, so the reversed lookup key also
@@ -2480,27 +2480,27 @@ namespace TortaFen.CADPipe
                                                 entEnd.PsCheQiEndDirection = dir;
                                                 entEnd.BenExpNum = strEndExnum;
                                                 entEnd.EndExpNum = strBenExnum;
-                                                dicLineEnd.Add(entEnd);
+                                                listLineEnd.Add(entEnd);
                                             }
                                         }
                                     }
                                 }
                             }
 
-                            if (dicPoint.Count > 0)
+                            if (listPoint.Count > 0)
                             {
                                 DaoPipePoint daoPipePoint = new DaoPipePoint();
-                                daoPipePoint.UpdatePsCheQiCoordinateAndDirection(dicPoint);
+                                daoPipePoint.UpdatePsCheQiCoordinateAndDirection(listPoint);
                             }
-                            if (dicLineBen.Count > 0)
+                            if (listLineBen.Count > 0)
                             {
                                 DaoPipePline daoPipeLine = new DaoPipePline();
-                                daoPipeLine.UpdateBenPsCheQiCoordinateAndDirection(dicLineBen);
+                                daoPipeLine.UpdateBenPsCheQiCoordinateAndDirection(listLineBen);
                             }
-                            if (dicLineEnd.Count > 0)
+                            if (listLineEnd.Count > 0)
                             {
                                 DaoPipePline daoPipeLine = new DaoPipePline();
-                                daoPipeLine.UpdateEndPsCheQiCoordinateAndDirection(dicLineEnd);
+                                daoPipeLine.UpdateEndPsCheQiCoordinateAndDirection(listLineEnd);
                             }
                         }
                     }
@@ -3036,7 +3036,7 @@ namespace TortaFen.CADPipe
         /// <summary>
         /// 获取线端点高程信息
         /// </summary>
-        private double isLinePoint(Point3d linePoint)
+        private double GetLinePointHeight(Point3d linePoint)
         {
             double dblHeight = 0;
             Editor aed = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.Editor;

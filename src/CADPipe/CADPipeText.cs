@@ -69,8 +69,8 @@ namespace TortaFen.CADPipe
         /// <summary>
         /// 绘制一批文字(性能较高，线程方便)
         /// </summary>
-        /// <param name="tests"></param>
-        public void DrawText(List<CADPipeText> tests)
+        /// <param name="texts"></param>
+        public void DrawText(List<CADPipeText> texts)
         {
 
             // The document is locked because this may be called from a modeless form or another
@@ -98,7 +98,7 @@ namespace TortaFen.CADPipe
 
                     // All texts share one transaction, so a failure on any item rolls back the
                     // whole batch.
-                    foreach(CADPipeText t in tests)
+                    foreach(CADPipeText t in texts)
                     {
                         CreateTextObjectMethod(t, ref textLayerObjId, ref textStyleObjId, trans, btr);
                     }
@@ -299,7 +299,7 @@ namespace TortaFen.CADPipe
                     TypedValue[] acTypValAr2 = new TypedValue[]
                     {
                         new TypedValue((int)DxfCode.Start, "Insert"),
-                        new TypedValue(1001, strTextString),
+                        new TypedValue((int)DxfCode.ExtendedDataRegAppName, strTextString),
                         
                     };
                     SelectionFilter acSelFtr2 = new SelectionFilter(acTypValAr2);
@@ -516,20 +516,20 @@ namespace TortaFen.CADPipe
                 TypedValue[] acTypValAr22 = new TypedValue[]
                 {
                     new TypedValue((int)DxfCode.Start, "Insert"),
-                    new TypedValue(1001, strTextString)
+                    new TypedValue((int)DxfCode.ExtendedDataRegAppName, strTextString)
                 };
                 SelectionFilter filter2 = new SelectionFilter(acTypValAr22);
 
-                PromptSelectionResult ppp2;
+                PromptSelectionResult psr;
                 // Crossing-window selection only sees entities visible on screen, which is why the
                 // zoom is done before the search.
-                ppp2 = acDocEd.SelectCrossingWindow(point1, point2, filter2);
+                psr = acDocEd.SelectCrossingWindow(point1, point2, filter2);
 
-                if ((ppp2.Status == PromptStatus.OK) && ppp2.Value.Count != 0)
+                if ((psr.Status == PromptStatus.OK) && psr.Value.Count != 0)
                 {
                     using (Transaction trans = thisdb.TransactionManager.StartTransaction())
                     {
-                        ObjectId[] beginIds = ppp2.Value.GetObjectIds();
+                        ObjectId[] beginIds = psr.Value.GetObjectIds();
                         foreach (ObjectId entityId in beginIds)
                         {
                             BlockReference br = trans.GetObject(entityId, OpenMode.ForRead) as BlockReference;
@@ -549,16 +549,16 @@ namespace TortaFen.CADPipe
                     new TypedValue((int)DxfCode.Start, "Insert")
                 };
                 filter2 = new SelectionFilter(acTypValAr22);
-                ppp2 = acDocEd.SelectCrossingWindow(point1, point2, filter2);
+                psr = acDocEd.SelectCrossingWindow(point1, point2, filter2);
 
-                if ((ppp2.Status == PromptStatus.OK) && ppp2.Value.Count != 0)
+                if ((psr.Status == PromptStatus.OK) && psr.Value.Count != 0)
                 {
                     // 以当前数据库启动事务处理
                     using (Transaction trans = thisdb.TransactionManager.StartTransaction())
                     {
 
                         BlockReference blkRef = null;
-                        foreach (ObjectId objId in ppp2.Value.GetObjectIds())
+                        foreach (ObjectId objId in psr.Value.GetObjectIds())
                         {
                             blkRef = trans.GetObject(objId, OpenMode.ForRead) as BlockReference;
 
@@ -596,16 +596,16 @@ namespace TortaFen.CADPipe
                 };
                 filter2 = new SelectionFilter(acTypValAr22);
 
-                ppp2 = acDocEd.SelectCrossingWindow(point1, point2, filter2);
+                psr = acDocEd.SelectCrossingWindow(point1, point2, filter2);
 
-                if ((ppp2.Status == PromptStatus.OK) && ppp2.Value.Count != 0)
+                if ((psr.Status == PromptStatus.OK) && psr.Value.Count != 0)
                 {
                     using (Transaction trans = thisdb.TransactionManager.StartTransaction())
                     {
 
                         BlockReference blkRef = null;
 
-                        foreach (ObjectId objId in ppp2.Value.GetObjectIds())
+                        foreach (ObjectId objId in psr.Value.GetObjectIds())
                         {
                             blkRef = trans.GetObject(objId, OpenMode.ForRead) as BlockReference;
 
@@ -1192,13 +1192,13 @@ namespace TortaFen.CADPipe
                                         // The first value is the point number the update is keyed
                                         // by; a record with fewer than two values throws, and the
                                         // catch drops that text from the update.
-                                        string tmp_strLayerName = buffer.AsArray()[0].Value.ToString();
+                                        string strExpNum = buffer.AsArray()[0].Value.ToString();
 
-                                    string tmp_strSerchKeyString = buffer.AsArray()[1].Value.ToString();
+                                    string strMapNum = buffer.AsArray()[1].Value.ToString();
 
 
                                     EntPipePoint tmp_PipePoint = new EntPipePoint();
-                                    tmp_PipePoint.ExpNum = tmp_strLayerName;
+                                    tmp_PipePoint.ExpNum = strExpNum;
                                     // Same axis swap as the database convention: MapX receives the
                                     // drawing Y coordinate.
                                     tmp_PipePoint.MapX = point.Y;
@@ -1297,13 +1297,13 @@ namespace TortaFen.CADPipe
                                         ResultBuffer buffer = record.Data;
 
 
-                                        string tmp_strLayerName = buffer.AsArray()[0].Value.ToString();
+                                        string strExpNum = buffer.AsArray()[0].Value.ToString();
 
-                                        string tmp_strSerchKeyString = buffer.AsArray()[1].Value.ToString();
+                                        string strMapNum = buffer.AsArray()[1].Value.ToString();
 
 
                                         EntPipePoint tmp_PipePoint = new EntPipePoint();
-                                        tmp_PipePoint.ExpNum = tmp_strLayerName;
+                                        tmp_PipePoint.ExpNum = strExpNum;
                                        
 
                                         // ExplainX takes the drawing Y, keeping the survey
@@ -1407,9 +1407,9 @@ namespace TortaFen.CADPipe
                                     ResultBuffer buffer = record.Data;
 
 
-                                    string tmp_strLayerName = buffer.AsArray()[0].Value.ToString();
+                                    string strBenExpNum = buffer.AsArray()[0].Value.ToString();
 
-                                    string tmp_strSerchKeyString = buffer.AsArray()[1].Value.ToString();
+                                    string strEndExpNum = buffer.AsArray()[1].Value.ToString();
 
 
                                     // The key is built from the two stored Xrecord values
@@ -1417,7 +1417,7 @@ namespace TortaFen.CADPipe
                                     // EndExpNum of a segment for the note to match. Only the
                                     // first text with a given key is kept; later duplicates
                                     // are ignored.
-                                    string key = tmp_strLayerName + "-" + tmp_strSerchKeyString;
+                                    string key = strBenExpNum + "-" + strEndExpNum;
                                     if (!dicNote.ContainsKey(key))
                                     {
                                         dicNote.Add(key, tmp_text.AlignmentPoint);

@@ -40,7 +40,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         Angle = 50,
         ColorIndex = 62,
         ExtendedDataAsciiString = 1000,
-        ExtendedDataRegAppName = 1001
+        ExtendedDataRegAppName = 1001,
+        ExtendedDataReal = 1040
     }
 
     public enum LineWeight
