@@ -18,7 +18,7 @@ namespace TortaFen
         /// <param name="degree">角度值</param>
         public static void AddLine(Database db, Point3d startPoint, double length, double degree)
         {
-            double angle = BaseTool.angle2degree(degree);
+            double angle = BaseTool.degree2radian(degree);
             Point3d endPoint = new Point3d(startPoint.X + length * Math.Cos(angle), startPoint.Y + length * Math.Sin(angle), startPoint.Z);
             Add(db, new Line(startPoint, endPoint));
         }

@@ -12,7 +12,7 @@ namespace TortaFen
         /// </summary>
         /// <param name="degree">角度值</param>
         /// <returns>弧度值</returns>
-        public static double angle2degree(double degree)
+        public static double degree2radian(double degree)
         {
             return degree * Math.PI / 180;
         }

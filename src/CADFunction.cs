@@ -237,7 +237,7 @@ namespace TortaFen
         {
             double douTanAngle = CADFunction.GetLineAngle(LineStartPoint, LineEndPoint);
 
-            if ((double)Math.PI / 2 < douTanAngle && douTanAngle < (double)Math.PI || (double)Math.PI <= douTanAngle && douTanAngle < Math.PI * 3 / 2)
+            if (Math.PI / 2 < douTanAngle && douTanAngle < Math.PI || Math.PI <= douTanAngle && douTanAngle < Math.PI * 3 / 2)
             {
                 douTanAngle = douTanAngle - Math.PI;
             }
@@ -306,7 +306,7 @@ namespace TortaFen
                     BlockTable BTable = (BlockTable)trans.GetObject(db.BlockTableId, OpenMode.ForWrite);
                     foreach (ObjectId id in BTable)
                     {
-                        BlockTableRecord Btr = (BlockTableRecord)trans.GetObject((ObjectId)id, OpenMode.ForWrite);
+                        BlockTableRecord Btr = (BlockTableRecord)trans.GetObject(id, OpenMode.ForWrite);
 
                         foreach (ObjectId objectId in Btr)
                         {

@@ -51,7 +51,7 @@ namespace TortaFen
             arc.StartAngle = -45 * Math.PI / 180;//弧度值  -0.7853981633974483
             arc.EndAngle = 45 * Math.PI / 180;   //弧度值   0.7853981633974483
             arc.Radius = 20;
-            Arc arc1 = new Arc(new Point3d(50, 50, 0), 20, BaseTool.angle2degree(45), BaseTool.angle2degree(90));
+            Arc arc1 = new Arc(new Point3d(50, 50, 0), 20, BaseTool.degree2radian(45), BaseTool.degree2radian(90));
             // This overload takes a normal vector, and (0,0,1) places the arc in the XY plane.
             Arc arc2 = new Arc(new Point3d(100, 100, 0), new Vector3d(0, 0, 1), 20, 45 * Math.PI / 180, 90 * Math.PI / 180);
 

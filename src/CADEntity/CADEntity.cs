@@ -1304,9 +1304,9 @@ namespace TortaFen.CADEntity
         /// </summary>
         /// <param name="angle">度数（用于表示角度）</param>
         /// <returns>弧度</returns>
-        public static double Rad2Ang(double angle)
+        public static double Ang2Rad(double angle)
         {
-            // Degrees to radians, despite the name. Example: 180 gives π and 90 gives about
+            // Degrees to radians. Example: 180 gives π and 90 gives about
             // 1.5708.
             double radAngle = angle * Math.PI / 180;
             return radAngle;

@@ -103,7 +103,7 @@ namespace TortaFen.CADEntity
 
         /// <summary>
         /// The name is built from the flow direction plus the text, so each direction and label
-        /// pair gets its own line type; the pattern length grows by 0.085 per character.
+        /// pair gets its own line type; the pattern length grows by 0.08 per character.
         /// </summary>
         public static ObjectId CreatePsLineType(string LineTypeText, bool bolAspect, ObjectId objIdDrainLineFont, ObjectId objIdLineTypeFont)
         {

@@ -82,16 +82,16 @@ namespace TortaFen.CADEntity
                 ViewTable vt = trans.GetObject(db.ViewTableId, OpenMode.ForWrite) as ViewTable;
                 //view 值得是VIEWTABLERECORD表记录
                 ViewTableRecord view = ed.GetCurrentView();
-                Point2d b = view.CenterPoint;
+                Point2d centerPoint = view.CenterPoint;
                 double width = view.Width;
                 double height = view.Height;
                 // The corners are rebuilt from centre and size. Example: centre (50,30), width 40,
                 // height 20 gives (30,20) and (70,40). Z is always reported as 0.
-                LowerLeft[0] = b.X - (width / 2);
-                LowerLeft[1] = b.Y - (height / 2);
+                LowerLeft[0] = centerPoint.X - (width / 2);
+                LowerLeft[1] = centerPoint.Y - (height / 2);
                 LowerLeft[2] = 0;
-                UpperRight[0] = b.X + (width / 2);
-                UpperRight[1] = b.Y + (height / 2);
+                UpperRight[0] = centerPoint.X + (width / 2);
+                UpperRight[1] = centerPoint.Y + (height / 2);
                 UpperRight[2] = 0;
                 trans.Commit();
             }

@@ -431,8 +431,8 @@ namespace TortaFen.CADEntity.CADBlock.CreateBlock
 
                 // A radius of 0.866 equals the triangle's inradius, so the circle touches all
                 // three sides from inside.
-                Circle pnt3Point3 = new Circle(PntGpst, new Vector3d(0, 0, 1), 0.866);
-                btr.AppendEntity(pnt3Point3);
+                Circle pntCircle = new Circle(PntGpst, new Vector3d(0, 0, 1), 0.866);
+                btr.AppendEntity(pntCircle);
 
                 // 获取当前符号块表记录
                 BlockTable blockTable = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
