@@ -565,20 +565,20 @@ namespace TortaFen.Uc
                 int redW = 6;
                 int redP = 16;
 
-                int styleId = 0;
-                if (int.TryParse(txtYColor.Text.Trim(), out styleId))
+                int colorIndex = 0;
+                if (int.TryParse(txtYColor.Text.Trim(), out colorIndex))
                 {
-                    redY = styleId;
+                    redY = colorIndex;
                 }
 
-                if (int.TryParse(txtWColor.Text.Trim(), out styleId))
+                if (int.TryParse(txtWColor.Text.Trim(), out colorIndex))
                 {
-                    redW = styleId;
+                    redW = colorIndex;
                 }
 
-                if (int.TryParse(txtPColor.Text.Trim(), out styleId))
+                if (int.TryParse(txtPColor.Text.Trim(), out colorIndex))
                 {
-                    redP = styleId;
+                    redP = colorIndex;
                 }
 
                 Dictionary<string, int> dicColor = new Dictionary<string, int>();

@@ -113,8 +113,8 @@ namespace TortaFen.Uc
                 {
                     // The trimmed start point number is used as the lookup key for the pipe type.
                     // Its result fills both type boxes and the option lists for that type.
-                    string strPipeMinType = tb.Text.Trim();
-                    ScPipeTypeColour scPipeTypeColour = SystemConfigure.GetPipeTypeColour(strPipeMinType);
+                    string strExpNum = tb.Text.Trim();
+                    ScPipeTypeColour scPipeTypeColour = SystemConfigure.GetPipeTypeColour(strExpNum);
                     cobPipeMaxType.Text = scPipeTypeColour.PipeMaxTypeName;
                     cobPipeMinType.Text = scPipeTypeColour.PipeMinTypeName;
                     cobPipeMinType.Tag = scPipeTypeColour;

@@ -78,8 +78,8 @@ namespace TortaFen.Win
         {
             try
             {
-                double dSquare = 1;
-                if (!double.TryParse(txtHeight.Text.Trim(), out dSquare)) dSquare = 1;
+                double dTextHeight = 1;
+                if (!double.TryParse(txtHeight.Text.Trim(), out dTextHeight)) dTextHeight = 1;
                 CADPipe.CADCoordinate DrawCoordinate = new CADCoordinate();
 
                 //获取输入数据
@@ -96,7 +96,7 @@ namespace TortaFen.Win
                 }
                 // True means the points are drawn as survey points; false means drawn as CAD
                 // points.
-                DrawCoordinate.DrawCoordinate(coordinate, dSquare, (bool)robCLD.IsChecked);
+                DrawCoordinate.DrawCoordinate(coordinate, dTextHeight, (bool)robCLD.IsChecked);
 
                 System.Windows.MessageBox.Show("测量坐标生成完毕！");
             }
@@ -372,8 +372,7 @@ namespace TortaFen.Win
             SqliteConnection conn = new SqliteConnection();
             try
             {
-                string sConnStr = GetConnString(PathString);
-                conn.ConnectionString = sConnStr;
+                conn.ConnectionString = GetConnString(PathString);
                 conn.Open();
                 // Expects a table named Coordinate with the columns SurNum, X, Y and Surf_H.
                 SqliteCommand cmd = new SqliteCommand("Select * From Coordinate", conn);

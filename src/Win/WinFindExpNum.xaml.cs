@@ -71,11 +71,11 @@ namespace TortaFen.Win
         //文本点击
         private void lvPoint_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            object obj = lvPoint.SelectedItem;
-            if (obj == null) return;
-            if (obj is FindText)
+            object selectedItem = lvPoint.SelectedItem;
+            if (selectedItem == null) return;
+            if (selectedItem is FindText)
             {
-                FindText ft = obj as FindText;
+                FindText ft = selectedItem as FindText;
 
                 // A zero on either axis is taken as no position, so such a match is not zoomed.
                 if (ft.x == 0 || ft.y == 0)

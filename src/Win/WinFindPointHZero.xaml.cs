@@ -33,7 +33,7 @@ namespace TortaFen.Win
             }
             // The same variable is reused for radius and text height; a failed parse of text
             // height leaves the entity's own default in place, not the radius.
-            double dblSize = 0.0f;
+            double dblSize = 0.0;
             if (double.TryParse(txtRadius.Text.Trim(), out dblSize))
             {
                 Entity.Radius = dblSize;
@@ -57,8 +57,8 @@ namespace TortaFen.Win
                     // The window closes before drawing starts, so any error is reported by a
                     // message box with no dialog left open.
                     this.Close();
-                    CADPipe.CADPipePoint DrawCirlce = new CADPipe.CADPipePoint();
-                    DrawCirlce.FindPointHZero(Entity);
+                    CADPipe.CADPipePoint cadPipePoint = new CADPipe.CADPipePoint();
+                    cadPipePoint.FindPointHZero(Entity);
                 }
                 catch(Exception ex)
                 {

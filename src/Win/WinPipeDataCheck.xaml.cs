@@ -365,39 +365,39 @@ namespace TortaFen.Win
                 {
                     if (item is EntPipeDataCheck)
                     {
-                        EntPipeDataCheck entPipeDataChecks = (EntPipeDataCheck)item;
+                        EntPipeDataCheck entPipeDataCheck = (EntPipeDataCheck)item;
                         // Records without both X and Y are skipped and get no label, so the label
                         // count can be lower than the row count.
-                        if (entPipeDataChecks.X.HasValue && entPipeDataChecks.Y.HasValue)
+                        if (entPipeDataCheck.X.HasValue && entPipeDataCheck.Y.HasValue)
                         {
                             string strRemarks = string.Empty;
-                            if (!string.IsNullOrEmpty(entPipeDataChecks.Remarks))
+                            if (!string.IsNullOrEmpty(entPipeDataCheck.Remarks))
                             {
-                                strRemarks = "[" + entPipeDataChecks.Remarks + "]";
+                                strRemarks = "[" + entPipeDataCheck.Remarks + "]";
                             }
                             CADPipeText cADPipeText = new CADPipeText();
                             // Point errors are labelled with the point number only. Any other
                             // check object is labelled as "start-end" using both point numbers.
-                            if (entPipeDataChecks.CheckObject == "管线点")
+                            if (entPipeDataCheck.CheckObject == "管线点")
                             {
-                                cADPipeText.TextString = entPipeDataChecks.ExpNum + "：" + entPipeDataChecks.ErrorContent + strRemarks;
+                                cADPipeText.TextString = entPipeDataCheck.ExpNum + "：" + entPipeDataCheck.ErrorContent + strRemarks;
                             }
                             else
                             {
-                                cADPipeText.TextString = entPipeDataChecks.ExpNum + "-" + entPipeDataChecks.EndExpNum + "：" + entPipeDataChecks.ErrorContent + strRemarks;
+                                cADPipeText.TextString = entPipeDataCheck.ExpNum + "-" + entPipeDataCheck.EndExpNum + "：" + entPipeDataCheck.ErrorContent + strRemarks;
                             }
                             // The record's Y goes into the first coordinate and its X into the
                             // second. FindAndGetEntityInfo builds its zoom corners in the same
                             // order, so change both together or the labels and the zoom will
                             // disagree.
-                            cADPipeText.InsPoint = new Com.Struct.Point(entPipeDataChecks.Y.Value, entPipeDataChecks.X.Value, 0);
+                            cADPipeText.InsPoint = new Com.Struct.Point(entPipeDataCheck.Y.Value, entPipeDataCheck.X.Value, 0);
                             double txtheight = 0.8;
                             // A height that fails to parse, or is exactly zero, falls back to 0.8.
                             // A negative value is passed through unchanged. The text box is read
                             // once per record, though its value is the same for every label.
                             if (!double.TryParse(txtTextHeight.Text, out txtheight) || txtheight == 0.0) { txtheight = 0.8; }
                             cADPipeText.TextHeight = txtheight;
-                            cADPipeText.Angle = entPipeDataChecks.Angle;
+                            cADPipeText.Angle = entPipeDataCheck.Angle;
                             cADPipeText.Offset = 0.25;
                             cADPipeTexts.Add(cADPipeText);
                         }

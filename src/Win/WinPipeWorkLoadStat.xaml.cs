@@ -16,7 +16,7 @@ using System.Windows.Forms;
 namespace TortaFen.Win
 {
     /// <summary>
-    /// winpipeworkloadstat.xaml 的交互逻辑
+    /// WinPipeWorkLoadStat.xaml 的交互逻辑
     /// </summary>
     public partial class WinPipeWorkLoadStat : Window
     {
@@ -207,7 +207,7 @@ namespace TortaFen.Win
             List<string> pipeTypeList = new List<string>();
             int intSumMSGxPoint = 0;
             int intSumYBGxPoint = 0;
-            double intSumLineLenght = 0.000;
+            double dblSumLineLenght = 0.000;
 
             //输出list<Pipeworkload>生成datagrid
             List<EntPipeWorkLoad> pipeWorkloads = new List<EntPipeWorkLoad>();
@@ -215,21 +215,21 @@ namespace TortaFen.Win
             // list produces no row. Its length and points are then left out of these sums, while
             // intLineSum and intPointSum still count them. The totals row can therefore disagree
             // with the per-type rows.
-            WorkLoadStatGxStyle(pipeWorkloads, ref intSumMSGxPoint, ref intSumYBGxPoint, ref intSumLineLenght, "", SystemConfigure.scPipeTypeColours);
+            WorkLoadStatGxStyle(pipeWorkloads, ref intSumMSGxPoint, ref intSumYBGxPoint, ref dblSumLineLenght, "", SystemConfigure.scPipeTypeColours);
 
             EntPipeWorkLoad pipeWorkLoadAll = new EntPipeWorkLoad();
             pipeWorkLoadAll.PipyMinTypeName = "总 计";
             pipeWorkLoadAll.PlineNum = intLineSum;
             pipeWorkLoadAll.TruePoint = intSumMSGxPoint;
             pipeWorkLoadAll.FalsePoint = intSumYBGxPoint;
-            pipeWorkLoadAll.PlineLenght = intSumLineLenght;
+            pipeWorkLoadAll.PlineLenght = dblSumLineLenght;
             pipeWorkloads.Add(pipeWorkLoadAll);
 
             txtLineSum.Text = intLineSum.ToString();
             // The length is accumulated in metres, so dividing by 1000 gives kilometres. For
             // example, 12345.6 m is shown as 12.346.
-            txtLineLenghtGL.Text = (intSumLineLenght / 1000).ToString("0.000");
-            txtLineLenghtGF.Text = intSumLineLenght.ToString("0.000");
+            txtLineLenghtGL.Text = (dblSumLineLenght / 1000).ToString("0.000");
+            txtLineLenghtGF.Text = dblSumLineLenght.ToString("0.000");
             txtTruePoint.Text = intSumMSGxPoint.ToString();
             txtFalsePoint.Text = intSumYBGxPoint.ToString();
             txtPointSum.Text = (intPointSum).ToString();
@@ -347,7 +347,7 @@ namespace TortaFen.Win
                 //各小类统计
                 int intSumMSGxPoint = 0;
                 int intSumYBGxPoint = 0;
-                double intSumLineLenght = 0.000;
+                double dblSumLineLenght = 0.000;
                 int intSumLineNum = 0;
                 int intSumPointNum = 0;
                 //管线分组统计
@@ -369,7 +369,7 @@ namespace TortaFen.Win
                     //各小类统计
                     int intSumMSGxPoint1 = 0;
                     int intSumYBGxPoint1 = 0;
-                    double intSumLineLenght1 = 0.000;
+                    double dblSumLineLenght1 = 0.000;
                     // The length, count and point dictionaries are replaced for each group, so
                     // every group's rows show only that group's segments and points.
                     dicPipeLenght = new Dictionary<string, double>();
@@ -388,14 +388,14 @@ namespace TortaFen.Win
                         intPointNum = GxPointStat(dicPoints[groupNumString]);
 
                     //输出list<Pipeworkload>生成datagrid
-                    WorkLoadStatGxStyle(pipeWorkloads, ref intSumMSGxPoint1, ref intSumYBGxPoint1, ref intSumLineLenght1, groupNumString + "组", SystemConfigure.scPipeTypeColours);
+                    WorkLoadStatGxStyle(pipeWorkloads, ref intSumMSGxPoint1, ref intSumYBGxPoint1, ref dblSumLineLenght1, groupNumString + "组", SystemConfigure.scPipeTypeColours);
 
                     //加入总计
                     intSumLineNum = intSumLineNum + intLineNum;
                     intSumPointNum = intSumPointNum + intPointNum;
                     intSumMSGxPoint = intSumMSGxPoint + intSumMSGxPoint1;
                     intSumYBGxPoint = intSumYBGxPoint + intSumYBGxPoint1;
-                    intSumLineLenght = intSumLineLenght + intSumLineLenght1;
+                    dblSumLineLenght = dblSumLineLenght + dblSumLineLenght1;
 
                     //分组统计合计
                     EntPipeWorkLoad pipeWorkLoadAll = new EntPipeWorkLoad();
@@ -405,7 +405,7 @@ namespace TortaFen.Win
                     pipeWorkLoadAll.PlineNum = intLineNum;
                     pipeWorkLoadAll.TruePoint = intSumMSGxPoint1;
                     pipeWorkLoadAll.FalsePoint = intSumYBGxPoint1;
-                    pipeWorkLoadAll.PlineLenght = intSumLineLenght1;
+                    pipeWorkLoadAll.PlineLenght = dblSumLineLenght1;
                     pipeWorkloads.Add(pipeWorkLoadAll);
 
                 }
@@ -415,12 +415,12 @@ namespace TortaFen.Win
                 pipeWorkLoadAll1.PlineNum = intSumLineNum;
                 pipeWorkLoadAll1.TruePoint = intSumMSGxPoint;
                 pipeWorkLoadAll1.FalsePoint = intSumYBGxPoint;
-                pipeWorkLoadAll1.PlineLenght = intSumLineLenght;
+                pipeWorkLoadAll1.PlineLenght = dblSumLineLenght;
                 pipeWorkloads.Add(pipeWorkLoadAll1);
                 txtLineSum.Text = intSumLineNum.ToString();
                 // Group mode writes these totals with two decimals, while overall mode uses three.
-                txtLineLenghtGL.Text = (intSumLineLenght / 1000).ToString("0.00");
-                txtLineLenghtGF.Text = intSumLineLenght.ToString("0.00");
+                txtLineLenghtGL.Text = (dblSumLineLenght / 1000).ToString("0.00");
+                txtLineLenghtGF.Text = dblSumLineLenght.ToString("0.00");
                 txtTruePoint.Text = intSumMSGxPoint.ToString();
                 txtFalsePoint.Text = intSumYBGxPoint.ToString();
                 txtPointSum.Text = intSumPointNum.ToString();
@@ -561,7 +561,7 @@ namespace TortaFen.Win
         /// <param name="intSumYBGxPoint"></param>
         /// <param name="GroupString"></param>
         /// <param name="pipeTypeList"></param>
-        private void WorkLoadStatGxStyle(List<EntPipeWorkLoad> pipeWorkLoads, ref int intSumMSGxPoint, ref int intSumYBGxPoint, ref double intSumLineLenght, string GroupString, List<ScPipeTypeColour> pipeTypeList)
+        private void WorkLoadStatGxStyle(List<EntPipeWorkLoad> pipeWorkLoads, ref int intSumMSGxPoint, ref int intSumYBGxPoint, ref double dblSumLineLenght, string GroupString, List<ScPipeTypeColour> pipeTypeList)
         {
             foreach (var itemGxType in pipeTypeList)
             {
@@ -585,7 +585,7 @@ namespace TortaFen.Win
                     if (dicPipeLenght.ContainsKey(itemGxType.PipeMinTypeName))
                     {
                         double dbTempPipeLenght = dicPipeLenght[itemGxType.PipeMinTypeName];
-                        intSumLineLenght = intSumLineLenght + dbTempPipeLenght;
+                        dblSumLineLenght = dblSumLineLenght + dbTempPipeLenght;
                         pipeWorkLoad.PlineLenght = dbTempPipeLenght;
                     }
                     pipeWorkLoad.PipyMaxTypeName = itemGxType.PipeMaxTypeName;
@@ -593,7 +593,7 @@ namespace TortaFen.Win
                     pipeWorkLoad.GroupNum = GroupString;
                     // The segment count defaults to 0 for a type that has points but no counted
                     // segments.
-                    pipeWorkLoad.PlineNum = dicPipeNum.ContainsKey(itemGxType.PipeMinTypeName) ? Convert.ToInt32(dicPipeNum[itemGxType.PipeMinTypeName]) : 0;
+                    pipeWorkLoad.PlineNum = dicPipeNum.ContainsKey(itemGxType.PipeMinTypeName) ? dicPipeNum[itemGxType.PipeMinTypeName] : 0;
                     pipeWorkLoads.Add(pipeWorkLoad);
                 }
             }

@@ -161,15 +161,15 @@ namespace TortaFen.Win
         /// </summary>
         public object FindName(System.Windows.Controls.DataGrid myDataGrid, int columnIndex, int rowIndex, string controlName)
         {
-            System.Windows.FrameworkElement element1 = myDataGrid.Columns[columnIndex].GetCellContent(myDataGrid.Items[rowIndex]);
-            if (element1 == null)
+            System.Windows.FrameworkElement cellContent = myDataGrid.Columns[columnIndex].GetCellContent(myDataGrid.Items[rowIndex]);
+            if (cellContent == null)
             {
                 myDataGrid.ScrollIntoView(myDataGrid.Items[rowIndex]);
                 myDataGrid.UpdateLayout();
-                element1 = myDataGrid.Columns[columnIndex].GetCellContent(myDataGrid.Items[rowIndex]);
+                cellContent = myDataGrid.Columns[columnIndex].GetCellContent(myDataGrid.Items[rowIndex]);
             }
-            System.Windows.Controls.DataGridTemplateColumn temColumn1 = myDataGrid.Columns[columnIndex] as System.Windows.Controls.DataGridTemplateColumn;
-            return temColumn1.CellTemplate.FindName(controlName, element1);
+            System.Windows.Controls.DataGridTemplateColumn templateColumn = myDataGrid.Columns[columnIndex] as System.Windows.Controls.DataGridTemplateColumn;
+            return templateColumn.CellTemplate.FindName(controlName, cellContent);
         }
 
         /// <summary>
