@@ -168,12 +168,11 @@ namespace TortaFen.CADCmd
         /// </summary>
         [CommandMethod("IHY")]
         [CommandMethod("ImportHYExcelData")]
-        public void CmdExportHYExcelData()
+        public void CmdImportHYExcelData()
         {
             {
                 try
                 {
-                    // The method name says Export, but it runs an import.
                     ImportDataBase importDataBase = new ImportDataBase();
                     string strResult = importDataBase.ImportHYExcelToData();
                     if (!string.IsNullOrEmpty(strResult))

@@ -319,8 +319,8 @@ namespace TortaFen.CADCmd
                 CADPipeCheQi tp = new CADPipeCheQi();
                 // The returned count is shown to the user as the number of flag coordinates read;
                 // zero still gives a message.
-                int num = tp.ReadExpNumPlineToData();
-                WPFApplication.ShowMessageBox("读取点号扯旗坐标一共：" + num.ToString() + "个！");
+                int intCount = tp.ReadExpNumPlineToData();
+                WPFApplication.ShowMessageBox("读取点号扯旗坐标一共：" + intCount.ToString() + "个！");
             }
             catch (Exception ex)
             {

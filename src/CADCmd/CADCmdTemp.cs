@@ -56,8 +56,7 @@ namespace TortaFen.CADCmd
                             // box; zero or several matches leave all of them unchanged.
                             if (txTList.Count == 1)
                             {
-                                DBText singleText = txTList[0];
-                                singleText.Position = oldPoint;
+                                txTList[0].Position = oldPoint;
                             }
                         }
                     }

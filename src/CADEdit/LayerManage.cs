@@ -35,8 +35,7 @@ namespace TortaFen.CADEdit
                 if (ppr.Status == PromptStatus.Keyword)
                 {
                     Database db = HostApplicationServices.WorkingDatabase;
-                    string Search = ppr.StringResult;
-                    switch (Search)
+                    switch (ppr.StringResult)
                     {
                         case "G":
                             Layer_G();

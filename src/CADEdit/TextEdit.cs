@@ -179,7 +179,7 @@ namespace TortaFen.CADEdit
                             TypedValue val = e.Current;
                             // Extended data is read as pairs: a 1001 application name sets the
                             // key, and the next value is read under that key and clears it.
-                            if (val.TypeCode == 1001)
+                            if (val.TypeCode == (int)DxfCode.ExtendedDataRegAppName)
                             {
                                 sKeyName = (string)val.Value;
                             }

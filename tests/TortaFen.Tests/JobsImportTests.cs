@@ -69,7 +69,7 @@ namespace TortaFen.Tests
                 : strCommand == "IHY" ? (Func<string, string>)new ExportDataBase().ExportHYExcel : new ExportGzhPdaData().ExportTcPdaData;
             Action command = strCommand == "IYC" ? new CADCmdDataImport().CmdImportGdtPdaData
                 : strCommand == "ITC" ? new CADCmdDataImport().CmdImportGzhPdaData
-                : strCommand == "ISP" ? (Action)new CADCmdDataImport().CmdImportSmartPipePdaData : new CADCmdDataImport().CmdExportHYExcelData;
+                : strCommand == "ISP" ? (Action)new CADCmdDataImport().CmdImportSmartPipePdaData : new CADCmdDataImport().CmdImportHYExcelData;
             AddSamplePipes();
             (List<string> points, List<string> plines) = PipeRows();
             string strFile = NewFile(".xlsx");
