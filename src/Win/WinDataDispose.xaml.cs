@@ -77,7 +77,7 @@ namespace TortaFen.Win
                 // .Value throws if a box is indeterminate. These boxes are not three-state, and
                 // any exception is caught below.
                 dao.IsDisposePipePoint = chkPoint.IsChecked.Value;
-                dao.IsDestroyPipePline = chkPline.IsChecked.Value;
+                dao.IsDisposePipePline = chkPline.IsChecked.Value;
                 dao.IsFillIFeatureOnPipeNum = chkPipeNum.IsChecked.Value;
                 dao.IsFillInMapName = chkMapName.IsChecked.Value;
                 dao.IsFillInMapNum = chkMapNum.IsChecked.Value;

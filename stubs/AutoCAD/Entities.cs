@@ -656,7 +656,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         internal override object DxfValue(int code)
         {
-            return code == 1 ? _textString : code == 50 ? (object)_rotation : base.DxfValue(code);
+            return code == 1 ? _textString : code == 50 ? _rotation : base.DxfValue(code);
         }
 
         /// <summary>

@@ -145,7 +145,7 @@ namespace TortaFen.Tests
         {
             DaoPipeDisposeBase dao = new DaoPipeDispose();
             dao.IsDisposePipePoint = true;
-            dao.IsDestroyPipePline = true;
+            dao.IsDisposePipePline = true;
             dao.IsFillIFeatureOnPipeNum = false;
             dao.IsFillInMapName = false;
             dao.IsFillInMapNum = isMapNum;

@@ -14,7 +14,7 @@ namespace DaoBase.DaoPipe
         /// <summary>
         /// 处理管线：由管点表更新管线起止点的坐标和地面高程（默认处理）
         /// </summary>
-        public bool IsDestroyPipePline = true;
+        public bool IsDisposePipePline = true;
 
         /// <summary>
         /// 按所连管线数填写点特征（三通、四通、多通），只填点特征为空的管点

@@ -19,7 +19,7 @@ namespace DaoFactory.DaoPipe
         /// </summary>
         public override void DataDisposal()
         {
-            if (IsDestroyPipePline)
+            if (IsDisposePipePline)
             {
                 UpdatePipePointCoor();
             }
